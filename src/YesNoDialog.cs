@@ -1,0 +1,66 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class YesNoDialog : MonoBehaviour
+{
+    public GameObject DialogGameObject;
+    public Text TitleText;
+    public Text ContentText;
+    public Text OKText;
+    public Text NoText;
+
+
+    public event Action OnPositiveClick;
+    public event Action OnNegativeClick;
+
+    /// <summary>
+    /// Empty labels fall back to the translated UI_OK and UI_NO texts.
+    /// </summary>
+    public void SetupDialog(string title, string content, string yes = "", string no = "")
+    {
+        TitleText.text = title;
+        ContentText.text = content;
+        if (yes == string.Empty)
+            OKText.text = Singleton<TextDataManager>.Instance.GetText("UI_OK");
+        else
+            OKText.text = yes;
+
+        if (no == string.Empty)
+            NoText.text = Singleton<TextDataManager>.Instance.GetText("UI_NO");
+        else
+            NoText.text = no;
+
+    }
+
+    public void OnYesClick()
+    {
+        if (OnPositiveClick != null)
+            OnPositiveClick();
+        CloseDialog();
+    }
+    public void OnNoClick()
+    {
+        if (OnNegativeClick != null)
+            OnNegativeClick();
+        CloseDialog();
+    }
+
+    /// <summary>
+    /// Both handlers are cleared on close, so each callback passed to Show fires at most once.
+    /// </summary>
+    public void CloseDialog()
+    {
+        OnPositiveClick = null;
+        OnNegativeClick = null;
+        gameObject.SetActive(false);
+    }
+
+    public void Show(Action OKCallback, Action NoCallback = null)
+    {
+        // Callbacks are added, not replaced. Calling Show twice without closing runs both sets.
+        OnPositiveClick += OKCallback;
+        OnNegativeClick += NoCallback;
+        gameObject.SetActive(true);
+    }
+}
