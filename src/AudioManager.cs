@@ -96,7 +96,7 @@ public class AudioManager : Singleton<AudioManager>
         audioSnapShots[index].TransitionTo(transitionTime);
     }
 
-    public void UseSnapShot(AudioSnapShots snapshot, float transitionTime)
+    public void UseSnapShot(AudioSnapShots snapshot, float transitionTime = 0)
     {
         audioSnapShots[(int)snapshot].TransitionTo(transitionTime);
     }

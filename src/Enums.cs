@@ -24,6 +24,8 @@ public enum AssetType
 public enum SFX
 {
     Shoot, Tap, HealingPowerGet, UseTab, OnUpgrade, Match, Whoosh, TabBossAppear,
+    Button, GetGem, HealingTalkLetter, Create, CombineSFX, HeartIslandTouch, CreateEventPopup, HugFail,
+    UseSkill, MiniGameHug, Hug, HeartMonCreate, IntoThePrimeHeart, MiniGameOver,
     MAX
 }
 
@@ -45,4 +47,40 @@ public enum Direction
 public enum CinematicType
 {
     IntoThePrimeHeart, ExitFromPrimeHeart
+}
+
+public enum UpgradeItemNames
+{
+    HugPowerLevel, HeartPetLevel, HeartIslandLevel,
+    Skill_TabHug, Skill_FreeHug, Skill_Refill, Skill_PrimeHeart, Skill_SpecialHeart,
+    HeartMon_CreateTime, HeartMon_MaxCount, HeartMon_FullHeart,
+    Heart_MaxCreateCount, Heart_MaxEvolutionCount, Heart_AutoCreate, Heart_RapidCreation,
+    Heart_JumpEvolution_2, Heart_JumpEvolution_3, IncreaseSpecialHeartMonChance,
+    Max
+}
+
+public enum HeartState
+{
+    Empty, HalfLeft, HalfRight, Full, Gem
+}
+
+public enum QuestItems
+{
+    Hug200Count, Hug500Count, HeartCreateCount, HugLevelReach, HeartEvolutionCount,
+    NewHeartIslandName, DailyAttendance, AttendThreeConsecutiveDays, FiveDaysAttendance, AdWatchCount
+}
+
+public enum LetterType
+{
+    Angry, Disgust, Fear, Sadness, Joy, Common
+}
+
+public enum HugMonState
+{
+    Idle, HugReady, Flying, Hugging
+}
+
+public enum UpgradeItemType
+{
+    HpUpgrade, SkillUpgrade, UnitUpgrade
 }

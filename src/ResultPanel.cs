@@ -64,7 +64,7 @@ public class ResultPanel : MonoBehaviour
         // Refresh Retry before paying, so the button reflects the count as soon as the panel
         // opens.
         CheckMiniGamePlayCount();
-        if (RewardType == AssetType.Healing)
+        if (RewardType == AssetType.HealingPower)
         {
             rewardCount = Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) * score;
             Singleton<DataController>.Instance.HealingPower += rewardCount;

@@ -5,12 +5,12 @@ public struct TranslateTextData {
     public string StringID;
     public string[] Params;
 
-    public TranslateTextData(string _id, string[] _params) {
+    public TranslateTextData(string _id, params string[] _params) {
         StringID = _id;
         Params = _params;
     }
 
-    public void SetUp(string _id, string[] _params) {
+    public void SetUp(string _id, params string[] _params) {
         StringID = _id;
         Params = _params;
     }
@@ -18,7 +18,7 @@ public struct TranslateTextData {
     /// <summary>
     /// Replaces |%PARAM_1%| with _params[0], and so on. A null _params throws.
     /// </summary>
-    public static string ReplaceParam(string text, string[] _params) {
+    public static string ReplaceParam(string text, params string[] _params) {
         string _text = text;
         for (int i = 0; i < _params.Length; i++) {
             string param = "|%PARAM_" + (i + 1) + "%|";
@@ -27,7 +27,7 @@ public struct TranslateTextData {
         return _text;
     }
 
-    public void UpdateParam(string[] _params) {
+    public void UpdateParam(params string[] _params) {
         // Assigns the new array; the old one is not copied.
         this.Params = null;
         Params = _params;

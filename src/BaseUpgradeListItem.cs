@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Common data of an upgrade list row: level, titles in both languages, explanation and unit.
+/// </summary>
+[Serializable]
+public class BaseUpgradeListItem
+{
+    public int Level;
+    public string ItemTitleKR;
+    public string ItemTItleEN;
+    public string Explain;
+    public string UnitName;
+    public string TranslateTitle;
+
+    public BaseUpgradeListItem()
+    {
+    }
+
+    /// <summary>
+    /// The title in the current language, chosen as EmotionTextData.GetText chooses.
+    /// </summary>
+    public string ItemTitle
+    {
+        get
+        {
+            SystemLanguage sl;
+            switch (PlayerPrefs.GetString("LANGUAGE", string.Empty))
+            {
+                case "KR":
+                    sl = SystemLanguage.Korean;
+                    break;
+                case "EN":
+                    sl = SystemLanguage.English;
+                    break;
+                default:
+                    sl = Application.systemLanguage;
+                    break;
+            }
+            return sl == SystemLanguage.Korean ? ItemTitleKR : ItemTItleEN;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): always initialized; Show reports its result a few frames later.
+using System;
+using System.Collections;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        /// <summary>For tests only: the result the next shown ads report.</summary>
+        public static ShowResult TestResult = ShowResult.Finished;
+
+        /// <summary>For tests only: what IsReady answers.</summary>
+        public static bool TestReady = true;
+
+        private static Runner runner;
+
+        public static bool isInitialized
+        {
+            get { return true; }
+        }
+
+        public static bool IsReady()
+        {
+            return TestReady;
+        }
+
+        /// <summary>Reports TestResult (as it is at the call) through the options' callback three frames later, as after a real ad.</summary>
+        public static void Show(string placementId, ShowOptions options)
+        {
+            if (!runner)
+            {
+                GameObject obj = new GameObject("AdvertisementRunner");
+                Object.DontDestroyOnLoad(obj);
+                runner = obj.AddComponent<Runner>();
+            }
+            runner.StartCoroutine(Report(options, TestResult));
+        }
+
+        private static IEnumerator Report(ShowOptions options, ShowResult result)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                yield return null;
+            }
+            if (options != null && options.resultCallback != null)
+            {
+                options.resultCallback(result);
+            }
+        }
+
+        private class Runner : MonoBehaviour { }
+    }
+}
