@@ -69,6 +69,7 @@ namespace UnityEngine
             foreach (var go in Live.ToArray()) if (go.transform.parentT == null) DestroyNow(go);
             Live.Clear(); Coroutines.Clear(); Invokes.Clear(); running.Clear(); destroyQueue.Clear(); Exceptions.Clear();
             pendingScene = null; pendingOperation = null; activeScene = ""; QuitRequested = false;
+            Input.Internal_Reset();
             Time.timeScale = 1f; Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = 0f; Time.frameCount = 0;
         }
 

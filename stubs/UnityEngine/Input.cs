@@ -51,6 +51,13 @@ namespace UnityEngine
             nextHeld = buttonHeld;
         }
 
+        internal static void Internal_Reset()
+        {
+            queued.Clear(); down.Clear(); held.Clear(); up.Clear();
+            nextHeld = mouseHeld = mouseDown = mouseUp = false;
+            pressed = null;
+        }
+
         internal static void Internal_BeginFrame()
         {
             up.UnionWith(held);
