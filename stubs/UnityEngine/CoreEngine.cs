@@ -87,8 +87,9 @@ namespace UnityEngine
             for (var pending = running.Where(b => !b.started).ToList(); pending.Count > 0; pending = running.Where(b => !b.started).ToList())
                 foreach (var b in pending)
                 {
+                    if (!b.running) continue; // deactivated by an earlier Start: its Start waits until it is active again
                     b.started = true;
-                    if (b.running) Call(b, "Start");
+                    Call(b, "Start");
                 }
             Broadcast("Update");
             RunCoroutines(false);
