@@ -66,7 +66,7 @@ public class LobbyJobsTests
 
     static void Charges(int n)
     {
-        for (int i = 0; i < 12 && Data.HeartAvailableCount < n; i++) Hug();
+        for (int i = 0; i < 16 && Data.HeartAvailableCount < n; i++) Hug();
         Assert.Equal(n, Data.HeartAvailableCount);
     }
 
@@ -126,6 +126,14 @@ public class LobbyJobsTests
         HostGame.Wait(1f);
         Assert.Single(Object.FindObjectsOfType<HeartObject>());
         Assert.Contains("HugHeartText: 0 / 4", HostGame.Screenshot());
+
+        Charges(4);
+        for (int i = 0; i < 4; i++) { HostGame.Run("click CreateButton"); HostGame.Wait(1.1f); }
+        Assert.Equal(4, Object.FindObjectsOfType<HeartObject>().Length);
+        Assert.Equal(1, Data.HeartAvailableCount);
+        Assert.Contains("ToastDialog/message: " + TextDataManager.Instance.GetText("Toast_NoMoreHeartSpace"), HostGame.Screenshot());
+        HostGame.Wait(4f);
+        Assert.False(Active("ToastDialog"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -38,8 +37,12 @@ public class MenuJobsTests
     [Fact]
     public void Job10_EachSkillDoesItsWorkThenCoolsDownUntilRefill()
     {
-        Enter(() => { foreach (var s in new[] { "Skill_TabHug", "Skill_FreeHug", "Skill_Refill", "Skill_PrimeHeart" }) PlayerPrefs.SetInt(s, 1); });
+        var folder = Enter(() => { foreach (var s in new[] { "Skill_FreeHug", "Skill_Refill", "Skill_PrimeHeart" }) PlayerPrefs.SetInt(s, 1); });
         var tapHug = Find<SkillTabHug>();
+        HostGame.Run("click SkillTabHug");
+        Assert.False(tapHug.IsSkillActivated); // locked
+        Open("SkillUpgradePanel");
+        HostGame.Run("click Upgrade_Skill_TabHug"); // level 0 to 1 costs nothing
         HostGame.Run("click SkillTabHug");
         Assert.True(tapHug.IsSkillActivated);
         Assert.True(GameObject.Find("TapHugScreenLocker"));
@@ -75,9 +78,16 @@ public class MenuJobsTests
         Assert.All(Find<SkillRefill>().TargetSkills, s => Assert.False(s.IsInCoolTime()));
         Assert.False(Find<SkillFeeHug>().IsSkillActivated);
         HostGame.Wait(0.5f);
-        Assert.False(ButtonAt("SkillRefill").interactable);
+        Assert.True(Find<SkillRefill>().IsInCoolTime()); // its own cooldown now
         HostGame.Run("click SkillTabHug");
         Assert.True(tapHug.IsSkillActivated);
+        Assert.Empty(Engine.Exceptions);
+
+        PlayerPrefs.Save(); // the running skill and the cooldown come back after a restart
+        HostGame.Start(folder, "Game");
+        HostGame.Wait(4f);
+        Assert.True(Find<SkillTabHug>().IsSkillActivated);
+        Assert.True(Find<SkillRefill>().IsInCoolTime());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -116,8 +126,14 @@ public class MenuJobsTests
     [Fact]
     public void Job12_GiftsPayThenCoolDown()
     {
-        Enter(() => PlayerPrefs.SetInt("HugPowerLevel", 2));
+        Enter(() => PlayerPrefs.SetString(DataController.HealingPowerName, "10"));
         Open("ShopPanel");
+        Assert.Contains("AdGift/LockedText: Hug level 2+", HostGame.Screenshot());
+        Assert.False(ButtonAt("AdGift/RewardButton").interactable);
+        Open("UpgradePanel");
+        HostGame.Run("click Upgrade_HugPowerLevel"); // hug level 2 unlocks the ad gift
+        Open("ShopPanel");
+        Assert.DoesNotContain("AdGift/LockedText", HostGame.Screenshot());
         HostGame.Run("click FreeGift");
         Assert.Equal(10, Data.Gem);
         Assert.False(ButtonAt("FreeGift/RewardButton").interactable);
@@ -137,6 +153,7 @@ public class MenuJobsTests
     public void Job13_ShopPacksAdItemAndMoneyItem()
     {
         Enter();
+        Assert.False(GameObject.Find("TestingTool")); // not in test mode
         Open("ShopPanel");
         HostGame.Run("click ItemTab");
         var hp = Data.HealingPower;

@@ -49,7 +49,7 @@ public static partial class GameScene
         var skins = skinPanel.gameObject.AddComponent<SkinListManager>();
         skins.grid = B.Add<GridLayoutGroup>("Grid", skinPanel);
         skins.GemText = B.Text("GemText", skinPanel);
-        int[] price = { 0, 100, 300, 500 }, hugLevel = { 1, 1, 5, 10 }, bonus = { 0, 10, 30, 50 };
+        int[] price = { 0, 100, 300, 500 }, hugLevel = { 1, 1, 1, 10 }, bonus = { 0, 10, 30, 50 };
         for (int i = 0; i < 4; i++)
         {
             var s = B.Add<SkinListItem>("Skin" + i, skins.grid.transform);
@@ -62,7 +62,7 @@ public static partial class GameScene
             s.PriceText = B.Text("PriceText", s.PriceInfoObject.transform);
             s.RewardObject = B.Obj("RewardObject", s.transform);
             s.RewardText = B.Text("RewardText", s.RewardObject.transform);
-            s.RewardText.gameObject.AddComponent<TranslateUIText>().textData = new TranslateTextData("Skin_Reward", new string[1]);
+            MTranslate(s.RewardText, "Skin_Reward", 1);
         }
 
         // Training: three hearts, a play button and an ad charge for each mini-game.
@@ -102,7 +102,7 @@ public static partial class GameScene
         // Test tools, shown by PlayManager in test mode.
         var tool = B.Add<TestingTool>("TestingTool", playManager.TestModeUI.transform);
         tool.heartCreator = heartCreator;
-        MLabel("Text", tool.transform, "UI_TEXT_TEST_MODE");
+        B.Text("Text", tool.transform, "Test mode");
         B.Button("AddHPButton", tool.transform, () => tool.AddHealingPower("1000"));
         B.Button("SetHPButton", tool.transform, () => tool.SetHealingPower("1000000"));
         B.Button("MultiplyHPButton", tool.transform, () => tool.MultiplyHP(10));
@@ -185,8 +185,15 @@ public static partial class GameScene
     static Text MLabel(string name, Transform parent, string id)
     {
         var text = B.Text(name, parent, id);
-        text.gameObject.AddComponent<TranslateUIText>().textData = new TranslateTextData(id, new string[0]);
+        MTranslate(text, id, 0);
         return text;
+    }
+
+    static void MTranslate(Text text, string id, int paramCount)
+    {
+        var translate = text.gameObject.AddComponent<TranslateUIText>();
+        translate.textData = new TranslateTextData(id, new string[paramCount]);
+        translate.TargetUIText = text;
     }
 
     static void MGift(Transform parent, string name, string titleId, string getId, bool byAd, int minutes, int unlockLevel, int reward)

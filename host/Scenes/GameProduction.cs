@@ -17,7 +17,7 @@ public static partial class GameScene
     static void BuildProduction()
     {
         upgradeItems = new List<UpgradeItem>();
-        var panelArea = gameUI != null && gameUI.PanelArea != null ? gameUI.PanelArea.transform : canvas?.transform;
+        var panelArea = gameUI.PanelArea.transform;
 
         // HP per second, the heart islands' generators and the automatic hearts.
         hpGenerator = B.Add<HPGenerator>("HPGenerator");
@@ -71,7 +71,7 @@ public static partial class GameScene
         B.Fill(islandItem);
         islandListView.ListItemPrefab = islandItem;
 
-        // Heart pets: the pets' field named HeartPets (looked up by name), its spawn area and playgrounds, and their list.
+        // Heart pets: their object named HeartPets (looked up by name), its spawn area and playgrounds, and their list.
         petManager = B.Add<HeartPetManager>("HeartPets");
         petManager.HeartPetSpawnArea = B.Add<BoxCollider2D>("HeartPetSpawnArea", petManager.transform);
         petManager.HeartPetSpawnArea.offset = new Vector2(0f, -4f);
@@ -92,9 +92,12 @@ public static partial class GameScene
         B.Fill(petItem);
         petListView.ListItemPrefab = petItem;
 
+        foreach (var panel in new[] { upgradeList.parent, skillList.parent, islandPanel.transform, petPanel.transform })
+            B.Button("CloseButton", panel, gameUI.ClosePanelArea);
+
         // The lobby's objects that reach the island list.
-        if (newHeartPopup != null) newHeartPopup.heartIslandListView = islandListView;
-        if (heartCreator != null) heartCreator.listView = islandListView;
+        newHeartPopup.heartIslandListView = islandListView;
+        heartCreator.listView = islandListView;
     }
 
     /// <summary>An UpgradeButton with its Button on that object (cost sprites, texts and lock icon are filled as children).</summary>
