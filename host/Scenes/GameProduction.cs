@@ -125,11 +125,10 @@ public static partial class GameScene
         var ui = go.AddComponent<UpgradeItem>();
         ui.upgradeButton = button;
         ui.TitleText = B.Text("TitleText", ui.transform);
-        var title = ui.TitleText.gameObject.AddComponent<TranslateUIText>();
-        title.textData = new TranslateTextData("Upgrade_" + item + "_Title", new string[0]);
-        title.TargetUIText = ui.TitleText;
         ui.type = type;
-        ui.data = new BaseUpgradeListItem { Explain = "Upgrade_" + item + "_Explain", UnitName = "" };
+        ui.UseTranslatedData = false;
+        var title = "Upgrade_" + item + "_Title";
+        ui.data = new BaseUpgradeListItem { ItemTitleKR = title, ItemTItleEN = title, Explain = "Upgrade_" + item + "_Explain", UnitName = "" };
         ui.ItemExplainBeforePurchase = new TranslateTextData("Upgrade_BeforePurchase", new string[0]);
         ui.ShowCurrentValueInExplain = true;
         ui.ShowCurrentValueDot = dot;
