@@ -9,11 +9,7 @@ public class DataFilesTests
     /// <summary>A world whose save chose that language before the managers woke, as after the settings' KR/EN switch.</summary>
     static void Open(string language)
     {
-        var folder = TestSave.NewFolder();
-        PlayerPrefs.SetFolder(folder);
-        PlayerPrefs.SetString("LANGUAGE", language);
-        PlayerPrefs.Save();
-        HostGame.Start(folder, "Title");
+        HostGame.Start(TestSave.With(() => PlayerPrefs.SetString("LANGUAGE", language)), "Title");
         HostGame.Wait(0.1f);
     }
 

@@ -25,16 +25,6 @@ public class LobbyJobsTests
         return folder;
     }
 
-    /// <summary>Writes prefs into a save folder before the game reads it.</summary>
-    static string Saved(System.Action write)
-    {
-        var folder = TestSave.NewFolder();
-        PlayerPrefs.SetFolder(folder);
-        write();
-        PlayerPrefs.Save();
-        return folder;
-    }
-
     /// <summary>Presses at a world point, moves to another object (as it moves) and releases: a finger's drag.</summary>
     static void DragTo(Vector3 from, Transform to)
     {
@@ -86,7 +76,7 @@ public class LobbyJobsTests
         Assert.Equal(10, Mons.childCount);
         Assert.Empty(Engine.Exceptions);
 
-        Enter(Saved(() => { for (int i = 0; i < 5; i++) PlayerPrefs.SetInt(DataController.HeartMonVisibleSettingName + i, 0); }));
+        Enter(TestSave.With(() => { for (int i = 0; i < 5; i++) PlayerPrefs.SetInt(DataController.HeartMonVisibleSettingName + i, 0); }));
         HostGame.Wait(13f);
         Assert.Equal(0, Mons.childCount);
         Assert.True(Active("NoHeartMonProductionIcon"));
@@ -162,7 +152,7 @@ public class LobbyJobsTests
     [Fact]
     public void Job16_ATappedLetterOpensItsBalloonWithTheEmotionText()
     {
-        Enter(Saved(() => PlayerPrefs.SetInt(HealingTalkLetter.HealingLetterIDName, 1)));
+        Enter(TestSave.With(() => PlayerPrefs.SetInt(HealingTalkLetter.HealingLetterIDName, 1)));
         Assert.True(Active("/HealingTalkLetter"));
         Assert.False(Active("TextBallon"));
         HostGame.Tap("/HealingTalkLetter");
@@ -223,7 +213,7 @@ public class LobbyJobsTests
     [Fact]
     public void Job22_TheLobbyShowsBigNumbersTogglesMenusAndAsksToQuit()
     {
-        Enter(Saved(() => PlayerPrefs.SetString(DataController.HealingPowerName, "1499")));
+        Enter(TestSave.With(() => PlayerPrefs.SetString(DataController.HealingPowerName, "1499")));
         Hug();
         Assert.Equal(1500, Data.HealingPower);
         var screen = HostGame.Screenshot();

@@ -14,11 +14,7 @@ public class MenuJobsTests
     /// <summary>A save past its first start with these prefs, opened in Game (or Title) and played past the intro.</summary>
     static string Enter(System.Action write = null, string scene = "Game")
     {
-        var folder = TestSave.NewFolder();
-        PlayerPrefs.SetFolder(folder);
-        PlayerPrefs.SetInt(DataController.FirstStart, 0);
-        write?.Invoke();
-        PlayerPrefs.Save();
+        var folder = TestSave.Returning(write);
         HostGame.Start(folder, scene);
         Random.InitState(11);
         HostGame.Wait(scene == "Game" ? 4f : 0.1f);

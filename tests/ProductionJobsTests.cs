@@ -10,12 +10,7 @@ public class ProductionJobsTests
     /// <summary>A returning player's save (tutorial seen) with these prefs, then the Game scene past its intro.</summary>
     static void StartGame(Action seed = null)
     {
-        var dir = TestSave.NewFolder();
-        PlayerPrefs.SetFolder(dir);
-        PlayerPrefs.SetInt(DataController.FirstStart, 0);
-        seed?.Invoke();
-        PlayerPrefs.Save();
-        HostGame.Start(dir, "Game");
+        HostGame.Start(TestSave.Returning(seed), "Game");
         HostGame.Wait(5f);
     }
 

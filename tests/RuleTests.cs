@@ -150,14 +150,7 @@ public class RuleTests
     /// <summary>A returning player's save with these prefs, then the Game scene's first frames.</summary>
     static string Game(Action write = null, string folder = null)
     {
-        if (folder == null)
-        {
-            folder = TestSave.NewFolder();
-            PlayerPrefs.SetFolder(folder);
-            PlayerPrefs.SetInt(DataController.FirstStart, 0);
-            write?.Invoke();
-            PlayerPrefs.Save();
-        }
+        folder = folder ?? TestSave.Returning(write);
         HostGame.Start(folder, "Game");
         HostGame.Wait(0.2f);
         return folder;

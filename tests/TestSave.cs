@@ -16,4 +16,20 @@ public static class TestSave
         Directory.CreateDirectory(dir);
         return dir;
     }
+
+    /// <summary>A fresh folder whose save holds the prefs that write sets, as the game saved them before.</summary>
+    public static string With(Action write)
+    {
+        var dir = NewFolder();
+        UnityEngine.PlayerPrefs.SetFolder(dir);
+        write();
+        UnityEngine.PlayerPrefs.Save();
+        return dir;
+    }
+
+    /// <summary>A returning player's save (the tutorial seen) with those prefs.</summary>
+    public static string Returning(Action write = null)
+    {
+        return With(() => { UnityEngine.PlayerPrefs.SetInt(DataController.FirstStart, 0); write?.Invoke(); });
+    }
 }
