@@ -30,7 +30,7 @@ public static class HostGame
         for (int i = 0; i < (int)System.Math.Round(seconds / Engine.FrameStep) && !Engine.QuitRequested; i++) Engine.Step();
     }
 
-    /// <summary>Runs one command: wait S, key K, click PATH [N], tap [NAME], drag NAME NAME2, screen.</summary>
+    /// <summary>Runs one command: wait S, key K, click PATH [N], tap [NAME or X,Y], drag FROM TO (names or X,Y), screen.</summary>
     public static string Run(string line)
     {
         var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -56,9 +56,14 @@ public static class HostGame
         Engine.Step();
     }
 
+    /// <summary>The screen point of the screen's middle, of a world point written X,Y, or of the named object.</summary>
     static Vector3 ScreenPointOf(string name)
     {
         if (name == null) return new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        var xy = name.Split(',');
+        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
+            return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
         var go = GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
         return Camera.main.WorldToScreenPoint(go.transform.position);
     }
@@ -79,12 +84,23 @@ public static class HostGame
         Input.SetMouse(b, false); Engine.Step();
     }
 
-    /// <summary>The active scene, then each active Text with its path: the stand-in for looking at the screen.</summary>
+    /// <summary>The active scene, each active Text with its path (" (off)" in a Button that is not interactable), then each
+    /// active world sprite (not under a Canvas) with its path, position and "flipped": the stand-in for looking at the screen.</summary>
     public static string Screenshot()
     {
         var lines = new System.Text.StringBuilder("[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "]\n");
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
-            lines.Append(PathOf(text.transform)).Append(": ").Append(text.text.Replace("\n", "\\n")).Append('\n');
+        {
+            var button = text.GetComponentInParent<Button>();
+            lines.Append(PathOf(text.transform)).Append(": ").Append(text.text.Replace("\n", "\\n"));
+            lines.Append(button != null && !button.interactable ? " (off)\n" : "\n");
+        }
+        foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.GetComponentInParent<Canvas>() == null))
+        {
+            var p = sprite.transform.position;
+            lines.Append(PathOf(sprite.transform)).Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.0}, {1:0.0})", p.x, p.y));
+            lines.Append(sprite.flipX ? " flipped\n" : "\n");
+        }
         return lines.ToString();
     }
 

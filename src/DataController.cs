@@ -472,9 +472,9 @@ public class DataController : Singleton<DataController>
                 break;
 
             case UpgradeItemNames.Heart_MaxCreateCount:
-                // Level 1 has a fixed cost of 5. Levels 2 through 10 cost 10 × level − 10, so
+                // Levels 0 and 1 have a fixed cost of 5. Levels 2 through 10 cost 10 × level − 10, so
                 // level 2 costs 10. Level 11 starts at 100 and level 21 starts at 300.
-                if (curLevel == 1)
+                if (curLevel <= 1)
                 {
                     cost = 5;
                     break;
@@ -488,7 +488,7 @@ public class DataController : Singleton<DataController>
                     cost = ((curLevel - 21) * 50) + 300;
                 break;
             case UpgradeItemNames.Heart_MaxEvolutionCount:
-                if(curLevel == 1)
+                if(curLevel <= 1)
                 {
                     cost = 5;
                     break;

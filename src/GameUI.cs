@@ -192,13 +192,14 @@ public class GameUI : Singleton<GameUI>
     }
 
     /// <summary>
-    /// Also hides the quit prompt, so one back press clears every open panel.
+    /// Also hides the settings window and the quit prompt, so one back press clears every open panel.
     /// </summary>
     public void ClosePanelArea()
     {
         for (int i = 0; i < PanelArea.transform.childCount; i++)
             PanelArea.transform.GetChild(i).gameObject.SetActive(false);
 
+        configPanel.gameObject.SetActive(false);
 
         if (QuitMessagePanel.gameObject.activeSelf)
             QuitMessagePanel.gameObject.SetActive(false);

@@ -135,12 +135,12 @@ public class HeartPetListItem : MonoBehaviour
     {
         string popupTitle = TextDataManager.Instance.GetText(new TranslateTextData("UI_TITLE_NEW_HEARTPET_CREATED", new string[] { data.ItemTitle }));
         int level = DataController.Instance.GetUpgradeLevel(UpgradeItemNames.HugPowerLevel);
-        // Stores requiredHugLevel, while data.unlockLevel and DefaultValue get the current hug
+        // Stores requiredHugLevel, as DefaultValue does, while data.unlockLevel gets the current hug
         // level.
         PlayerPrefs.SetInt(HeartPetData.UnlockLevelName + data.Level, data.requiredHugLevel);
         data.unlockLevel = level;
 
-        upgradeButton.DefaultValue = level;
+        upgradeButton.DefaultValue = data.requiredHugLevel;
         upgradeButton.ObjectID = data.PetID;
         upgradeButton.level = 1;
         upgradeButton.UpdateState();

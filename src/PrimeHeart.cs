@@ -640,9 +640,9 @@ public class PrimeHeart : MonoBehaviour
 
     public void AddHeart(HeartState heartType)
     {
-        // Hearts that arrive while full are dropped. The warning flash is played instead and no
-        // half is kept.
-        if (IsHeartFull())
+        // Hearts other than gems that arrive while full are dropped. The warning flash is played
+        // instead and no half is kept.
+        if (heartType != HeartState.Gem && IsHeartFull())
         {// 이미 최고로 차있을 경우
             StopCoroutine("HeartWarning");
             StartCoroutine(HeartWarning(FullHeart));

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +61,21 @@ public class LobbyJobsTests
         Assert.Equal(n, Data.HeartAvailableCount);
     }
 
+    /// <summary>A double tap on the prime heart, then its way-in cinematic: the combine menu with the heart creator shows.</summary>
+    internal static void IntoPrimeHeart()
+    {
+        HostGame.Tap("PrimeHeart");
+        HostGame.Tap("PrimeHeart");
+        HostGame.Wait(3f);
+        Assert.True(Active("UIHeartCombineMenu/HeartCreator"));
+    }
+
+    internal static void OutOfPrimeHeart()
+    {
+        HostGame.Run("click UIHeartCombineMenu/QuitButton");
+        HostGame.Wait(3f);
+    }
+
     [Fact]
     public void Job2_MonstersAreBornOnTheTimerWithAlternatingHalves()
     {
@@ -88,7 +104,12 @@ public class LobbyJobsTests
     {
         Enter();
         var prime = GameObject.Find("PrimeHeart").GetComponent<PrimeHeart>();
-        Assert.Equal(HeartState.HalfLeft, Hug());
+        Assert.Equal(HeartState.HalfLeft, NextMonster().heart);
+        // The first hug as a player at the start program would: by the positions that the screen shows.
+        var screen = HostGame.Screenshot();
+        string At(string path) { var m = Regex.Match(screen, "^" + path + @" \((\S+), (\S+)\)$", RegexOptions.Multiline); return m.Groups[1].Value + "," + m.Groups[2].Value; }
+        HostGame.Run("drag " + At("Player") + " " + At("HeartMons/[^/ ]+"));
+        HostGame.Wait(1.2f);
         Assert.Equal(1, Data.HealingPower);
         Assert.True(prime.HeartLeftFilled);
         Assert.Equal(0, Mons.childCount);
@@ -96,6 +117,24 @@ public class LobbyJobsTests
         Assert.Equal(2, Data.HealingPower);
         Assert.Equal(1, Data.HeartAvailableCount);
         Assert.False(prime.HeartLeftFilled || prime.HeartRightFilled);
+
+        // Full at 4 charges; entering shows them on the creator's bar; one spent inside, the way out leaves full.
+        Charges(4);
+        Assert.True(Active("PrimeHeart/HeartFull"));
+        IntoPrimeHeart();
+        Assert.Contains("HugHeartText: 4 / 4", HostGame.Screenshot());
+        HostGame.Run("click CreateButton");
+        OutOfPrimeHeart();
+        Assert.False(Active("PrimeHeart/HeartFull"));
+        Assert.Contains(Hug(), new[] { HeartState.HalfLeft, HeartState.HalfRight });
+        Assert.Equal(3, Data.HeartAvailableCount);
+        Assert.Empty(Engine.Exceptions);
+
+        // A gem monster is still hugged while the prime heart is full, and gives 5 gems.
+        Enter(TestSave.Returning(() => { PlayerPrefs.SetInt(DataController.HeartAvailableCountName, 4); PlayerPrefs.SetString(PrimeHeart.HeartMonListName, "0#4"); }));
+        int gems = Data.Gem;
+        Assert.Equal(HeartState.Gem, Hug());
+        Assert.Equal(gems + 5, Data.Gem);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -103,10 +142,8 @@ public class LobbyJobsTests
     public void Job4_TheCreateButtonSpendsAChargeForAHeart()
     {
         Enter();
-        HostGame.Run("click CreateButton");
-        HostGame.Wait(1f);
-        Assert.Equal(0, HeartsMade);
         Charges(1);
+        IntoPrimeHeart();
         HostGame.Run("click CreateButton");
         HostGame.Wait(1f);
         Assert.Equal(0, Data.HeartAvailableCount);
@@ -116,8 +153,11 @@ public class LobbyJobsTests
         HostGame.Wait(1f);
         Assert.Single(Object.FindObjectsOfType<HeartObject>());
         Assert.Contains("HugHeartText: 0 / 4", HostGame.Screenshot());
+        OutOfPrimeHeart();
+        Assert.Empty(Object.FindObjectsOfType<HeartObject>());
 
         Charges(4);
+        IntoPrimeHeart();
         for (int i = 0; i < 4; i++) { HostGame.Run("click CreateButton"); HostGame.Wait(1.1f); }
         Assert.Equal(4, Object.FindObjectsOfType<HeartObject>().Length);
         Assert.Equal(1, Data.HeartAvailableCount);
@@ -132,6 +172,7 @@ public class LobbyJobsTests
     {
         Enter();
         Charges(2);
+        IntoPrimeHeart();
         HostGame.Run("click CreateButton");
         HostGame.Wait(1.1f);
         HostGame.Run("click CreateButton");
@@ -168,15 +209,11 @@ public class LobbyJobsTests
     {
         Enter();
         var drag = GameObject.Find("Player").GetComponent<DragableObject>();
-        HostGame.Tap("PrimeHeart");
-        HostGame.Tap("PrimeHeart");
-        HostGame.Wait(3f);
+        IntoPrimeHeart();
         Assert.False(drag.IsDragable);
         Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.HeartPuzzle));
-        Assert.True(Active("UIHeartCombineMenu"));
         Assert.False(Active("LobbyPanel"));
-        HostGame.Run("click UIHeartCombineMenu/QuitButton");
-        HostGame.Wait(3f);
+        OutOfPrimeHeart();
         Assert.True(drag.IsDragable);
         Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.MainTheme));
         Assert.False(Active("UIHeartCombineMenu"));
@@ -199,6 +236,7 @@ public class LobbyJobsTests
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Active("TutorialPanel"));
         Assert.True(Active("NoticeDialog"));
+        Assert.DoesNotContain("NoticeDialog/No", HostGame.Screenshot());
         HostGame.Run("click NoticeDialog/YesButton");
         Assert.Equal(50, Data.Gem);
         Assert.Empty(Engine.Exceptions);
@@ -233,6 +271,10 @@ public class LobbyJobsTests
         Assert.True(Active("QuitMessagePanel"));
         HostGame.Run("key Escape");
         Assert.False(Active("QuitMessagePanel"));
+        HostGame.Run("click ConfigButton");
+        HostGame.Run("key Escape");
+        Assert.False(Active("ConfigPanel"));
+        Assert.False(Active("QuitMessagePanel"));
 
         HostGame.Run("click AdmireModeButton");
         Assert.False(Active("LobbyBottomBar"));
@@ -247,8 +289,10 @@ public class LobbyJobsTests
     {
         var folder = Enter();
         Charges(2);
+        IntoPrimeHeart();
         HostGame.Run("click CreateButton");
         HostGame.Wait(1.5f);
+        OutOfPrimeHeart();
         while (Mons.childCount == 0) HostGame.Wait(1f);
         double hp = Data.HealingPower;
         int mons = Mons.childCount;
@@ -259,8 +303,9 @@ public class LobbyJobsTests
         Assert.Equal(50, Data.Gem);
         Assert.Equal(1, Data.HeartAvailableCount);
         Assert.Equal(new[] { 1 }, Data.CreatedHeartList);
-        Assert.Single(Object.FindObjectsOfType<HeartObject>());
         Assert.True(Mons.childCount >= mons);
+        IntoPrimeHeart();
+        Assert.Single(Object.FindObjectsOfType<HeartObject>());
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -62,7 +62,12 @@ public class MenuJobsTests
         Assert.True(tapHug.IsInCoolTime());
         HostGame.Run("click SkillTabHug");
         Assert.False(tapHug.IsSkillActivated);
-        Assert.True(PlayerPrefs.GetFloat(SkillButton.SkillCoolTimeName + "Skill_TabHug") > 250f);
+        var coolTime = PlayerPrefs.GetFloat(SkillButton.SkillCoolTimeName + "Skill_TabHug");
+        Assert.True(coolTime > 250f);
+        LobbyJobsTests.IntoPrimeHeart(); // the cooldown counts on inside and after
+        LobbyJobsTests.OutOfPrimeHeart();
+        HostGame.Wait(2f);
+        Assert.InRange(PlayerPrefs.GetFloat(SkillButton.SkillCoolTimeName + "Skill_TabHug"), coolTime - 9f, coolTime - 7f);
 
         hp = Data.HealingPower;
         HostGame.Run("click SkillFreeHug");
@@ -258,8 +263,10 @@ public class MenuJobsTests
         HostGame.Run("click AddGemButton");
         Assert.Equal(1000d, Data.HealingPower);
         Assert.Equal(100, Data.Gem);
+        LobbyJobsTests.IntoPrimeHeart();
         HostGame.Run("click NextHeartButton");
         Assert.Equal(new[] { 1 }, Data.CreatedHeartList);
+        Assert.Single(Object.FindObjectsOfType<HeartObject>());
         Assert.Empty(Engine.Exceptions);
     }
 }

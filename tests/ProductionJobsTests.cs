@@ -8,10 +8,12 @@ using Xunit;
 public class ProductionJobsTests
 {
     /// <summary>A returning player's save (tutorial seen) with these prefs, then the Game scene past its intro.</summary>
-    static void StartGame(Action seed = null)
+    static string StartGame(Action seed = null, string folder = null)
     {
-        HostGame.Start(TestSave.Returning(seed), "Game");
+        folder = folder ?? TestSave.Returning(seed);
+        HostGame.Start(folder, "Game");
         HostGame.Wait(5f);
+        return folder;
     }
 
     /// <summary>Opens a panel of GameUI.PanelArea with the lobby's menu button of its place.</summary>
@@ -27,12 +29,18 @@ public class ProductionJobsTests
     [Fact]
     public void Job6_HugPowerUpgradeTakesItsCostAndRaisesThePowerElseAToast()
     {
-        StartGame(() => PlayerPrefs.SetString(DataController.HealingPowerName, "10"));
+        StartGame(() => PlayerPrefs.SetString(DataController.HealingPowerName, "15"));
         var data = DataController.Instance;
         Open("SkillUpgradePanel");
         Assert.False(ButtonOf("Upgrade_Skill_FreeHug").interactable);
         Open("UpgradePanel");
-        Assert.Contains("Upgrade_HugPowerLevel/UpgradeCostText: 10", HostGame.Screenshot());
+        var screen = HostGame.Screenshot();
+        Assert.Contains("Upgrade_HugPowerLevel/UpgradeCostText: 10", screen);
+        Assert.Contains("Upgrade_Heart_MaxEvolutionCount/UpgradeCostText: 5", screen); // level 0 costs what level 1 does
+
+        HostGame.Run("click Upgrade_Heart_MaxCreateCount");
+        Assert.Equal(1, data.GetUpgradeLevel(UpgradeItemNames.Heart_MaxCreateCount));
+        Assert.Equal(10, data.HealingPower);
 
         HostGame.Run("click Upgrade_HugPowerLevel");
         Assert.Equal(2, data.GetUpgradeLevel(UpgradeItemNames.HugPowerLevel));
@@ -85,11 +93,12 @@ public class ProductionJobsTests
     [Fact]
     public void Job8_APetBoughtAtItsHugLevelWandersAndAddsHPEachSecond()
     {
-        StartGame();
+        var folder = StartGame(() => PlayerPrefs.SetInt("HugPowerLevel", 3));
         var data = DataController.Instance;
         Open("HeartPetPanel");
         var grid = GameObject.Find("HeartPetGrid").transform;
         Assert.False(grid.GetChild(1).GetComponentInChildren<Button>().interactable);
+        Assert.Contains("LockPanel/UnlockLevelText", HostGame.Screenshot());
         Assert.Equal(0, HPGenerator.Instance.HPPerSecond);
 
         HostGame.Run("click HeartPetGrid");
@@ -97,6 +106,8 @@ public class ProductionJobsTests
         Assert.NotNull(pet);
         Assert.Equal(1, HPGenerator.Instance.HPPerSecond);
         Assert.Equal("1", GameUI.Instance.HpPerSecText.text);
+        Assert.False(grid.GetChild(0).GetComponent<HeartPetListItem>().UnlockLevelText.gameObject.activeInHierarchy);
+        var levelUpCost = grid.GetChild(0).GetComponentInChildren<UpgradeButton>().UpgradeCost; // as after a restart, bought at hug level 3
 
         double before = data.HealingPower;
         HostGame.Wait(3f);
@@ -109,6 +120,13 @@ public class ProductionJobsTests
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Move"));
         HostGame.Wait(1f);
         Assert.NotEqual(x, pet.transform.position.x);
+        Assert.Empty(Engine.Exceptions);
+
+        PlayerPrefs.Save();
+        StartGame(folder: folder);
+        Assert.Contains("HugPowerBar/HpPerSecText: 1", HostGame.Screenshot());
+        Open("HeartPetPanel");
+        Assert.Equal(levelUpCost, GameObject.Find("HeartPetGrid").transform.GetChild(0).GetComponentInChildren<UpgradeButton>().UpgradeCost);
         Assert.Empty(Engine.Exceptions);
     }
 

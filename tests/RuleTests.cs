@@ -193,6 +193,8 @@ public class RuleTests
     public void MergingAtTheLastLevelShowsTheToastAndKeepsBothHearts()
     {
         Game(() => { for (int i = 0; i < HeartObject.MaxHeartLevel; i++) PlayerPrefs.SetInt(DataController.CreatedHeartListName + "_" + i, i == 29 ? 2 : 0); });
+        HostGame.Wait(3.3f);
+        LobbyJobsTests.IntoPrimeHeart();
         var hearts = Object.FindObjectsOfType<HeartObject>();
         Assert.Equal(new[] { 29, 29 }, hearts.Select(h => h.HeartLevel));
         var a = Camera.main.WorldToScreenPoint(hearts[0].transform.position);

@@ -46,7 +46,9 @@ public static partial class GameScene
         d.TitleText = B.Text("TitleText", d.transform);
         d.ContentText = B.Text("ContentText", d.transform);
         d.OKText = B.Text("Text", B.Button("YesButton", d.transform, d.OnYesClick).transform);
-        d.NoText = withNo ? B.Text("Text", B.Button("NoButton", d.transform, d.OnNoClick).transform) : B.Text("NoText", d.transform);
+        var no = B.Button("NoButton", d.transform, d.OnNoClick);
+        d.NoText = B.Text("Text", no.transform);
+        no.gameObject.SetActive(withNo);
         d.gameObject.SetActive(false);
         return d;
     }
@@ -64,6 +66,10 @@ public static partial class GameScene
         bound.enabled = false;
         var camFx = mainCamera.gameObject.LAdd<ProCamera2DTransitionsFX>();
         B.Obj("PC2DPanTarget");
+        // HP per second, the heart islands' generators and the automatic hearts: before the canvas, whose GameUI reads
+        // HPGenerator.HPPerSecond in its Start.
+        var hpGenerator = B.Add<HPGenerator>("HPGenerator");
+        hpGenerator.hiGeneratorPrefab = Engine.Prefab("HeartIslandHPGenerator").AddComponent<HeartIslandHPGenerator>();
         canvas = B.Add<Canvas>("MainCanvas");
         canvas.renderMode = RenderMode.ScreenSpaceOverlay;
         var eventSystem = B.Add<EventSystem>("EventSystem");
@@ -98,7 +104,7 @@ public static partial class GameScene
         gameUI.LobbyBottomBar = B.Obj("LobbyBottomBar", lobby);
         gameUI.HPperSecTextPosition = (RectTransform)B.Obj("HPperSecStartPosition", gameUI.LobbyBottomBar.transform).At(0, 80).transform;
         gameUI.HPperSecRaisingTextPrefab = LTextPrefab("HPperSecRaisingText");
-        gameUI.SkillPanel = B.Obj("SkillPanel", lobby); // the menus part puts the SkillMenuPanel here
+        gameUI.SkillPanel = B.Obj("SkillPanel", g); // beside LobbyPanel, so its cooldowns run on inside the prime heart; the menus part puts the SkillMenuPanel here
         gameUI.PanelArea = B.Obj("PanelArea", g); // the menus part puts the menu panels here
         gameUI.MainMenuClosed = Sprite.Create("MainMenuClosed");
         gameUI.MainMenuOpened = Sprite.Create("MainMenuOpened");
@@ -217,8 +223,8 @@ public static partial class GameScene
         player.HeartSprites = B.Sprites(3, i => LSR("Heart" + (HeartState)(i + 1), pl.transform, 101));
         player.childSprites = player.HeartSprites;
 
-        // The heart creator.
-        heartCreator = B.Add<HeartCreator>("HeartCreator");
+        // The heart creator, its hearts, bars and create button: inside the prime heart, in the combine menu.
+        heartCreator = B.Add<HeartCreator>("HeartCreator", primeHeart.UIHeartCombineMenu.transform);
         var hc = heartCreator.transform;
         heartCreator.CurrentCamera = mainCamera;
         heartCreator.heartPrefab = LHeartPrefab();
@@ -226,7 +232,7 @@ public static partial class GameScene
         heartCreator.HeartPositions = B.Obj("HeartPositions", hc).transform;
         for (int i = 0; i < 40; i++) B.Obj("Slot" + i, heartCreator.HeartPositions).At(-8 + (i % 9) * 2, -6.5f - (i / 9));
         heartCreator.OnNoMoreHeartSpace = new TranslateTextData("Toast_NoMoreHeartSpace", new string[0]);
-        var bars = B.Obj("HeartBars", ui).transform;
+        var bars = B.Obj("HeartBars", primeHeart.UIHeartCombineMenu.transform).transform;
         heartCreator.MaxHeartSlider = B.Add<Slider>("MaxHeartSlider", B.Obj("MaxHeartBar", bars));
         heartCreator.MaxHeartText = B.Text("MaxHeartText", heartCreator.MaxHeartSlider.transform.parent);
         heartCreator.HugHeartSlider = B.Add<Slider>("HugHeartSlider", B.Obj("HugHeartBar", bars));

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 public static partial class GameScene
 {
     // Objects of production that the menu part joins to (set in BuildProduction).
-    internal static HPGenerator hpGenerator;
     internal static HeartIslandManager islandManager;
     internal static HeartIslandListView islandListView;
     internal static HeartPetManager petManager;
@@ -18,10 +17,6 @@ public static partial class GameScene
     {
         upgradeItems = new List<UpgradeItem>();
         var panelArea = gameUI.PanelArea.transform;
-
-        // HP per second, the heart islands' generators and the automatic hearts.
-        hpGenerator = B.Add<HPGenerator>("HPGenerator");
-        hpGenerator.hiGeneratorPrefab = Engine.Prefab("HeartIslandHPGenerator").AddComponent<HeartIslandHPGenerator>();
 
         // Upgrades: the lobby's list, then the skills (paid in gems, 3 levels, locked by hug level).
         var upgradeList = B.Obj("UpgradeList", B.Obj("UpgradePanel", panelArea)).transform;
@@ -88,7 +83,10 @@ public static partial class GameScene
         petListView.grid = B.Add<VerticalLayoutGroup>("HeartPetGrid", petPanel.transform);
         petListView.petManager = petManager;
         var petItem = ListItem("HeartPetListItem", UpgradeItemNames.HeartPetLevel);
-        petItem.AddComponent<HeartPetListItem>().upgradeButton = petItem.GetComponentInChildren<UpgradeButton>(true);
+        var petListItem = petItem.AddComponent<HeartPetListItem>();
+        petListItem.upgradeButton = petItem.GetComponentInChildren<UpgradeButton>(true);
+        petListItem.LockPanel = B.Obj("LockPanel", petItem);
+        petListItem.UnlockLevelText = B.Text("UnlockLevelText", petListItem.LockPanel.transform);
         B.Fill(petItem);
         petListView.ListItemPrefab = petItem;
 
