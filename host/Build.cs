@@ -74,11 +74,10 @@ public static class B
             && t.Namespace != null && t.Namespace.StartsWith("UnityEngine"));
     }
 
-    /// <summary>Fills every scene object and every prefab built so far.</summary>
-    public static void FillAll(params GameObject[] prefabs)
+    /// <summary>Fills every scene object built so far.</summary>
+    public static void FillAll()
     {
         foreach (var root in Engine.SceneRoots()) Fill(root);
-        foreach (var p in prefabs) Fill(p);
     }
 
     public static T[] Sprites<T>(int n, Func<int, T> make) { return Enumerable.Range(0, n).Select(make).ToArray(); }

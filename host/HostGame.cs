@@ -47,7 +47,8 @@ public static class HostGame
         throw new ArgumentException("unknown command: " + words[0]);
     }
 
-    /// <summary>Runs the onClick of the N-th active, interactable Button at that name or path.</summary>
+    /// <summary>Runs the onClick of the N-th active, enabled Button under the object at that name or path, if it is
+    /// interactable, then one frame.</summary>
     public static void Click(string path, int n = 0)
     {
         var go = GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);

@@ -14,10 +14,6 @@ public class BaseUpgradeListItem
     public string UnitName;
     public string TranslateTitle;
 
-    public BaseUpgradeListItem()
-    {
-    }
-
     /// <summary>
     /// The title in the current language, chosen as EmotionTextData.GetText chooses.
     /// </summary>

@@ -8,15 +8,11 @@ public partial class HeartIslandListView
     void ResizeList()
     {
         RectTransform gridRect = grid.GetComponent<RectTransform>();
-        if (gridRect == null)
-            return;
 
         float height = 0f;
         for (int i = 0; i < grid.transform.childCount; i++)
         {
-            RectTransform itemRect = grid.transform.GetChild(i).GetComponent<RectTransform>();
-            if (itemRect != null)
-                height += itemRect.sizeDelta.y;
+            height += grid.transform.GetChild(i).GetComponent<RectTransform>().sizeDelta.y;
         }
         gridRect.sizeDelta = new Vector2(gridRect.sizeDelta.x, height);
     }

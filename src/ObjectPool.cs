@@ -20,15 +20,8 @@ public class ObjectPool : MonoBehaviour
     public GameObject GetObject(GameObject prefab)
     {
         Stack<GameObject> stack;
-        if (pooledObjects.TryGetValue(prefab, out stack))
-        {
-            while (stack.Count > 0)
-            {
-                GameObject pooled = stack.Pop();
-                if (pooled != null)
-                    return pooled;
-            }
-        }
+        if (pooledObjects.TryGetValue(prefab, out stack) && stack.Count > 0)
+            return stack.Pop();
 
         GameObject obj = Instantiate(prefab);
         prefabOfObject[obj] = prefab;

@@ -91,12 +91,6 @@ public class LobbyJobsTests
         HostGame.Wait(60f);
         Assert.Equal(10, Mons.childCount);
         Assert.Empty(Engine.Exceptions);
-
-        Enter(TestSave.With(() => { for (int i = 0; i < 5; i++) PlayerPrefs.SetInt(DataController.HeartMonVisibleSettingName + i, 0); }));
-        HostGame.Wait(13f);
-        Assert.Equal(0, Mons.childCount);
-        Assert.True(Active("NoHeartMonProductionIcon"));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -254,6 +254,7 @@ public class MenuJobsTests
     {
         Enter(null, "Title");
         HostGame.Run("click TestDialog/YesButton");
+        Assert.True(Data.IsTestMode);
         HostGame.Wait(4f);
         HostGame.Tap();
         for (int i = 0; i < 20 && SceneManager.GetActiveScene().name != "Game"; i++) HostGame.Wait(0.5f);

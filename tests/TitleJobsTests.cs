@@ -31,14 +31,4 @@ public class TitleJobsTests
         Assert.False(DataController.Instance.IsTestMode);
         Assert.Empty(Engine.Exceptions);
     }
-
-    [Fact]
-    public void Job24_TheTestDialogsYesSetsTestMode()
-    {
-        HostGame.Start(TestSave.NewFolder(), "Title");
-        HostGame.Wait(0.1f);
-        HostGame.Run("click TestDialog/YesButton");
-        Assert.True(DataController.Instance.IsTestMode);
-        Assert.False(GameObject.Find("TestDialog"));
-    }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -6,20 +5,14 @@ using UnityEngine.UI;
 
 public static partial class GameScene
 {
-    // Objects of the lobby that the production and menu parts join to (set in BuildLobby).
+    // Objects of the lobby (set in BuildLobby) that the production and menu parts use, and the camera that the lobby's
+    // helpers use.
     internal static Canvas canvas;
     internal static Camera mainCamera;
     internal static GameUI gameUI;
     internal static PlayManager playManager;
-    internal static PrimeHeart primeHeart;
-    internal static PlayerController player;
     internal static HeartCreator heartCreator;
-    internal static ToastDialog toast;
-    internal static YesNoDialog yesNoDialog, noticeDialog;
-    internal static HeartIslandUnlockDialog islandUnlockDialog;
     internal static NewHeartPopup newHeartPopup;
-    internal static HealingTalkLetter letter;
-    internal static TextBallon textBallon;
 
     static T LAdd<T>(this GameObject go) where T : Component { return go.AddComponent<T>(); }
     static SpriteRenderer LSR(string name, Transform parent, int order = 0) { var r = B.Add<SpriteRenderer>(name, parent); r.sortingOrder = order; return r; }
@@ -127,19 +120,19 @@ public static partial class GameScene
 
         // Dialogs.
         gameUI.EventMessagePanel = B.Obj("EventMessagePanel", g);
-        islandUnlockDialog = gameUI.heartIslandUnlockDialog = B.Add<HeartIslandUnlockDialog>("HeartIslandUnlockDialog", gameUI.EventMessagePanel.transform);
+        var islandUnlockDialog = gameUI.heartIslandUnlockDialog = B.Add<HeartIslandUnlockDialog>("HeartIslandUnlockDialog", gameUI.EventMessagePanel.transform);
         islandUnlockDialog.PopupTitleText = B.Text("PopupTitleText", islandUnlockDialog.transform);
         islandUnlockDialog.TitleText = B.Text("TitleText", islandUnlockDialog.transform);
         islandUnlockDialog.dialogImage = B.Add<Image>("dialogImage", islandUnlockDialog.transform);
         islandUnlockDialog.ButtonText = B.Text("Text", B.Button("OKButton", islandUnlockDialog.transform, islandUnlockDialog.OnClick).transform, "OK");
         islandUnlockDialog.gameObject.SetActive(false);
         gameUI.EventMessagePanel.SetActive(false);
-        yesNoDialog = gameUI.yesnoDialog = LDialog("YesNoDialog", g, true);
-        noticeDialog = gameUI.noticeDialog = LDialog("NoticeDialog", g, false);
-        toast = gameUI.toastDialog = B.Add<ToastDialog>("ToastDialog", g);
+        gameUI.yesnoDialog = LDialog("YesNoDialog", g, true);
+        gameUI.noticeDialog = LDialog("NoticeDialog", g, false);
+        var toast = gameUI.toastDialog = B.Add<ToastDialog>("ToastDialog", g);
         toast.bg = toast.gameObject.LAdd<Image>();
         toast.message = B.Text("message", toast.transform);
-        textBallon = gameUI.textBallon = B.Add<TextBallon>("TextBallon", g);
+        var textBallon = gameUI.textBallon = B.Add<TextBallon>("TextBallon", g);
         textBallon.message = B.Text("message", textBallon.transform);
         textBallon.bg = B.Add<Image>("bg", textBallon.transform);
         textBallon.LetterSprites = B.Sprites(6, i => Sprite.Create("Letter_" + (LetterType)i));
@@ -166,7 +159,7 @@ public static partial class GameScene
         var area = B.Add<BoxCollider2D>("HeartMonCreateArea");
         area.size = new Vector2(20, 14);
         area.enabled = false; // only its offset and size are read
-        primeHeart = B.Add<PrimeHeart>("PrimeHeart");
+        var primeHeart = B.Add<PrimeHeart>("PrimeHeart");
         var ph = primeHeart.transform;
         ph.gameObject.LAdd<CircleCollider2D>().radius = 2f;
         primeHeart.HeartMonCreateArea = area;
@@ -202,7 +195,7 @@ public static partial class GameScene
         };
 
         // The player.
-        player = B.Add<PlayerController>("Player").At(-5, -5);
+        var player = B.Add<PlayerController>("Player").At(-5, -5);
         var pl = player.gameObject;
         pl.layer = HostGame.PlayerLayer;
         player.CharacterSprite = pl.LAdd<SpriteRenderer>();
@@ -241,7 +234,7 @@ public static partial class GameScene
         // heartCreator.listView: the production part joins the island list view.
 
         // The healing letter.
-        letter = playManager.letter = B.Add<HealingTalkLetter>("HealingTalkLetter");
+        var letter = playManager.letter = B.Add<HealingTalkLetter>("HealingTalkLetter");
         letter.gameObject.LAdd<Animator>();
         letter.spriteRenderer = letter.gameObject.LAdd<SpriteRenderer>();
         letter.spriteRenderer.sortingOrder = 110;

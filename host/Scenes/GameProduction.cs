@@ -1,21 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class GameScene
 {
-    // Objects of production that the menu part joins to (set in BuildProduction).
-    internal static HeartIslandManager islandManager;
-    internal static HeartIslandListView islandListView;
-    internal static HeartPetManager petManager;
-    internal static HeartPetListView petListView;
-    internal static List<UpgradeItem> upgradeItems = new List<UpgradeItem>();
-
     /// <summary>Upgrades, islands, pets and the automatic hearts. The four panels (UpgradePanel, SkillUpgradePanel,
     /// HeartIslandPanel, HeartPetPanel) are children of GameUI.PanelArea.</summary>
     static void BuildProduction()
     {
-        upgradeItems = new List<UpgradeItem>();
         var panelArea = gameUI.PanelArea.transform;
 
         // Upgrades: the lobby's list, then the skills (paid in gems, 3 levels, locked by hug level).
@@ -40,7 +31,7 @@ public static partial class GameScene
         Upgrade(skillList, UpgradeItemNames.Skill_SpecialHeart, UpgradeItemType.SkillUpgrade, AssetType.Gem, 3, new[] { 1, 10, 20 });
 
         // Heart islands: the world objects with a position for each island, and their list.
-        islandManager = B.Add<HeartIslandManager>("HeartIslands");
+        var islandManager = B.Add<HeartIslandManager>("HeartIslands");
         islandManager.HeartIslandPositions = B.Obj("HeartIslandPositions", islandManager.transform).transform;
         for (int i = 0; i < 30; i++) B.Obj("IslandPosition" + (i + 1), islandManager.HeartIslandPositions).At(-6f + i % 5 * 3f, 9f + i / 5 * 3f);
         var island = Engine.Prefab("HeartIsland");
@@ -56,7 +47,7 @@ public static partial class GameScene
         B.Fill(island);
 
         var islandPanel = B.Obj("HeartIslandPanel", panelArea);
-        islandListView = islandPanel.AddComponent<HeartIslandListView>();
+        var islandListView = islandPanel.AddComponent<HeartIslandListView>();
         islandListView.grid = B.Add<VerticalLayoutGroup>("HeartIslandGrid", islandPanel.transform);
         islandListView.hiManager = islandManager;
         var islandItem = ListItem("HeartIslandListItem", UpgradeItemNames.HeartIslandLevel);
@@ -67,7 +58,7 @@ public static partial class GameScene
         islandListView.ListItemPrefab = islandItem;
 
         // Heart pets: their object named HeartPets (looked up by name), its spawn area and playgrounds, and their list.
-        petManager = B.Add<HeartPetManager>("HeartPets");
+        var petManager = B.Add<HeartPetManager>("HeartPets");
         petManager.HeartPetSpawnArea = B.Add<BoxCollider2D>("HeartPetSpawnArea", petManager.transform);
         petManager.HeartPetSpawnArea.offset = new Vector2(0f, -4f);
         petManager.HeartPetSpawnArea.size = new Vector2(12f, 2f);
@@ -79,7 +70,7 @@ public static partial class GameScene
         petManager.HeartPetPrefab = pet.AddComponent<HeartPet>();
 
         var petPanel = B.Obj("HeartPetPanel", panelArea);
-        petListView = petPanel.AddComponent<HeartPetListView>();
+        var petListView = petPanel.AddComponent<HeartPetListView>();
         petListView.grid = B.Add<VerticalLayoutGroup>("HeartPetGrid", petPanel.transform);
         petListView.petManager = petManager;
         var petItem = ListItem("HeartPetListItem", UpgradeItemNames.HeartPetLevel);
@@ -132,7 +123,6 @@ public static partial class GameScene
         ui.ShowCurrentValueDot = dot;
         ui.IsLock = false;
         ui.UnlockHugLevels = unlockHugLevels ?? new int[0];
-        upgradeItems.Add(ui);
         return ui;
     }
 
