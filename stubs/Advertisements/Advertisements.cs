@@ -1,10 +1,10 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): always initialized; Show reports its result a few frames later.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): always initialized and ready; Show reports Finished a few frames later.
 using System;
 using System.Collections;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Skipped, Finished }
 
     public class ShowOptions
     {
@@ -13,12 +13,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>For tests only: the result the next shown ads report.</summary>
-        public static ShowResult TestResult = ShowResult.Finished;
-
-        /// <summary>For tests only: what IsReady answers.</summary>
-        public static bool TestReady = true;
-
         private static Runner runner;
 
         public static bool isInitialized
@@ -28,10 +22,10 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady()
         {
-            return TestReady;
+            return true;
         }
 
-        /// <summary>Reports TestResult (as it is at the call) through the options' callback three frames later, as after a real ad.</summary>
+        /// <summary>Reports Finished through the options' callback three frames later, as after a real ad.</summary>
         public static void Show(string placementId, ShowOptions options)
         {
             if (!runner)
@@ -40,7 +34,7 @@ namespace UnityEngine.Advertisements
                 Object.DontDestroyOnLoad(obj);
                 runner = obj.AddComponent<Runner>();
             }
-            runner.StartCoroutine(Report(options, TestResult));
+            runner.StartCoroutine(Report(options, ShowResult.Finished));
         }
 
         private static IEnumerator Report(ShowOptions options, ShowResult result)

@@ -28,10 +28,6 @@ namespace Boomlagoon.JSON
             {
                 return null;
             }
-            catch (System.ArgumentNullException)
-            {
-                return null;
-            }
         }
 
         /// <summary>Throws when the key is missing or its value is not a number.</summary>

@@ -55,11 +55,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         [NonSerialized] private bool playing;
         [NonSerialized] private float elapsed;
 
-        public bool IsPlaying
-        {
-            get { return playing; }
-        }
-
         public void Play()
         {
             if (playing)

@@ -17,7 +17,7 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult { Complete }
 
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum InitializationFailureReason { }
 
     public enum PurchaseFailureReason { PaymentDeclined }
 
@@ -82,11 +82,6 @@ namespace UnityEngine.Purchasing
     public class PurchaseEventArgs
     {
         public Product purchasedProduct { get; private set; }
-
-        internal PurchaseEventArgs(Product product)
-        {
-            purchasedProduct = product;
-        }
     }
 
     public class IDs : IEnumerable<KeyValuePair<string, string>>
@@ -151,16 +146,13 @@ namespace UnityEngine.Purchasing
         /// <summary>Reports OnInitialized at once with a store controller holding the builder's products.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            StoreController.current = new StoreController(listener, builder.products);
-            listener.OnInitialized(StoreController.current, new ExtensionProvider());
+            listener.OnInitialized(new StoreController(listener, builder.products), new ExtensionProvider());
         }
     }
 
-    /// <summary>The stand-in store. Every purchase answers unpaid; only a test's own call of TestPay pays.</summary>
+    /// <summary>The stand-in store. Every purchase answers unpaid.</summary>
     public class StoreController : IStoreController
     {
-        internal static StoreController current;
-
         private readonly IStoreListener listener;
 
         public ProductCollection products { get; private set; }
@@ -175,25 +167,13 @@ namespace UnityEngine.Purchasing
         {
             listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
-
-        /// <summary>For tests only: the last initialized store pays for the product, which runs the listener's ProcessPurchase.</summary>
-        public static PurchaseProcessingResult TestPay(string productId)
-        {
-            return current.listener.ProcessPurchase(new PurchaseEventArgs(current.products.WithID(productId)));
-        }
     }
 
-    internal class ExtensionProvider : IExtensionProvider, IAppleExtensions
+    internal class ExtensionProvider : IExtensionProvider
     {
         public T GetExtension<T>() where T : IStoreExtension
         {
             return this is T extension ? extension : default(T);
-        }
-
-        /// <summary>The restore runs and finds nothing to restore.</summary>
-        public void RestoreTransactions(Action<bool> callback)
-        {
-            callback(true);
         }
     }
 }

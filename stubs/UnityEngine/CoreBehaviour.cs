@@ -16,12 +16,10 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(IEnumerator routine) { Engine.Coroutines.ForEach(c => { if (c.owner == this && c.root == routine) c.done = true; }); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(string methodName)
         {
             Engine.Coroutines.ForEach(c => { if (c.owner == this && c.root.GetType().Name.StartsWith("<" + methodName + ">")) c.done = true; });
         }
-        public void StopAllCoroutines() { Engine.Coroutines.ForEach(c => { if (c.owner == this) c.done = true; }); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -30,7 +28,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { Engine.Invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.Invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.Invokes.Exists(i => i.owner == this && i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -98,10 +95,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get { return Engine.FrameStep; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -111,8 +105,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }

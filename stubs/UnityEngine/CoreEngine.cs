@@ -77,7 +77,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameStep;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.unscaledTime += FrameStep;
             Time.time += Time.deltaTime;
@@ -241,16 +240,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion rotation = default(Quaternion))
+        internal static Object Clone(Object original)
         {
             var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (sourceGo == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                foreach (var f in SerializedFields(original.GetType())) f.SetValue(copy, f.GetValue(original));
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<Object, Object>();
             building++;
             GameObject clone;
@@ -261,8 +253,6 @@ namespace UnityEngine
                 foreach (var pair in map.ToArray())
                     if (pair.Key is Component c && !(c is Transform))
                         foreach (var f in SerializedFields(c.GetType())) f.SetValue(pair.Value, CopyValue(f.GetValue(c), map, 0));
-                if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
-                if (position.HasValue) { clone.transform.position = position.Value; clone.transform.rotation = rotation; }
             }
             finally { building--; }
             Refresh(clone);
@@ -276,7 +266,7 @@ namespace UnityEngine
             map[source] = go;
             var st = (RectTransform)source.transform; var t = (RectTransform)go.transform;
             t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
-            t.sizeDelta = st.sizeDelta; t.pivot = st.pivot; t.anchorMin = st.anchorMin; t.anchorMax = st.anchorMax;
+            t.sizeDelta = st.sizeDelta; t.pivot = st.pivot;
             map[st] = t;
             foreach (var c in source.components.Skip(1))
             {
@@ -339,7 +329,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return name == Engine.activeScene; } }
     }
 
     public static class SceneManager
@@ -356,14 +345,11 @@ namespace UnityEngine.SceneManagement
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() { calls.Clear(); }
-        public int GetListenerCount() { return calls.Count; }
         internal UnityEventBase CopyWith(Func<Delegate, Delegate> rebind)
         {
             var copy = (UnityEventBase)MemberwiseClone();
@@ -376,23 +362,13 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in calls.ToArray()) c(arg0, arg1); }
     }
 }

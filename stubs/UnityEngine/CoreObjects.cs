@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): objects, game objects, components and transforms.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -28,12 +27,7 @@ namespace UnityEngine
         public override bool Equals(object other) { return other == null ? destroyed : ReferenceEquals(this, other); }
         public override int GetHashCode() { return instanceId; }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, parent, worldPositionStays, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, false, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, position, rotation); }
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
@@ -63,7 +57,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -86,7 +79,6 @@ namespace UnityEngine
                 return !transform.root.gameObject.isPrefab;
             }
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -100,7 +92,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var need in new[] { req.m_Type0, req.m_Type1 })
+                foreach (var need in new[] { req.m_Type0 })
                     if (need != null && GetComponent(need) == null) AddComponent(need);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
@@ -115,7 +107,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
         public static GameObject Find(string name)
         {
@@ -134,7 +125,6 @@ namespace UnityEngine
         {
             return Engine.Live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
         /// <summary>Calls a message (no or one parameter) on the active, enabled behaviours of this object.</summary>
         public void Internal_SendEvent(string method, object arg = null)
@@ -151,8 +141,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
 
         public T GetComponent<T>() { foreach (var c in go.components) if (c is T t && !c.destroyed) return t; return default(T); }
         public Component GetComponent(Type type) { return go.components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
@@ -170,15 +158,6 @@ namespace UnityEngine
             found.AddRange(t.go.components.Where(c => !c.destroyed).OfType<T>());
             foreach (var child in t.children.ToArray()) Collect(child, includeInactive, found);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parentT)
-            {
-                var c = t.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
     }
 
     public class Behaviour : Component
@@ -193,7 +172,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return running; } }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentT;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -215,11 +194,6 @@ namespace UnityEngine
             get { return parentT == null ? localRot : parentT.rotation * localRot; }
             set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         // Positions follow the parents' positions and scales; rotation is kept but does not move children.
         public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
@@ -233,7 +207,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -253,9 +226,7 @@ namespace UnityEngine
         }
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         public void Translate(Vector3 v) { position += rotation * v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { localRot = localRot * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public Transform Find(string path)
         {
@@ -267,24 +238,13 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-        public void SetSiblingIndex(int i) { if (parentT == null) return; parentT.children.Remove(this); parentT.children.Insert(Math.Max(0, Math.Min(i, parentT.children.Count)), this); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }

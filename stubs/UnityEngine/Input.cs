@@ -5,13 +5,11 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Mouse0 = 323
+        Escape = 27, Space = 32,
+        A = 97, D = 100
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -22,8 +20,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(),
-            held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static Vector3 nextMouse;
         static bool nextHeld, mouseHeld, mouseDown, mouseUp;
         static Touch touch;
@@ -35,13 +32,9 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return touch; }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
-        // Host: the key is down (and held) during the next frame only.
+        // Host: the key is down during the next frame only.
         public static void PressKey(KeyCode key) { queued.Add(key); }
 
         // Host: the mouse position and left button state from the next frame start on.
@@ -53,17 +46,13 @@ namespace UnityEngine
 
         internal static void Internal_Reset()
         {
-            queued.Clear(); down.Clear(); held.Clear(); up.Clear();
+            queued.Clear(); down.Clear();
             nextHeld = mouseHeld = mouseDown = mouseUp = false;
             pressed = null;
         }
 
         internal static void Internal_BeginFrame()
         {
-            up.UnionWith(held);
-            up.ExceptWith(queued);
-            held.Clear();
-            held.UnionWith(queued);
             down.UnionWith(queued);
             queued.Clear();
 
@@ -98,7 +87,6 @@ namespace UnityEngine
         internal static void Internal_EndFrame()
         {
             down.Clear();
-            up.Clear();
             mouseDown = mouseUp = false;
         }
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -16,7 +15,7 @@ namespace UnityEngine
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, LinuxPlayer }
     public enum SystemLanguage { English, Korean }
 
     public static class Application
@@ -25,7 +24,6 @@ namespace UnityEngine
         public static SystemLanguage Internal_SystemLanguage = SystemLanguage.English;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return Internal_SystemLanguage; } }
-        public static bool isPlaying { get { return true; } }
         public static void Quit() { Engine.Quit(); }
     }
 
@@ -56,8 +54,6 @@ namespace UnityEngine
             string file = Path.Combine(path, FileName);
             store = File.Exists(file) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(file), options) : new Store();
         }
-        /// <summary>Forgets every pref without writing.</summary>
-        public static void Internal_Reset() { store = new Store(); }
         public static void Save()
         {
             if (folder == null) return;
@@ -65,9 +61,7 @@ namespace UnityEngine
             File.WriteAllText(Path.Combine(folder, FileName), JsonSerializer.Serialize(store, options));
         }
 
-        public static bool HasKey(string key) { return store.Ints.ContainsKey(key) || store.Floats.ContainsKey(key) || store.Strings.ContainsKey(key); }
         public static void DeleteKey(string key) { store.Ints.Remove(key); store.Floats.Remove(key); store.Strings.Remove(key); }
-        public static void DeleteAll() { store = new Store(); }
 
         public static void SetInt(string key, int value) { DeleteKey(key); store.Ints[key] = value; }
         public static void SetFloat(string key, float value) { DeleteKey(key); store.Floats[key] = value; }
@@ -107,11 +101,8 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object { }
-
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
     }
@@ -134,7 +125,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Material sharedMaterial;
         [NonSerialized] Material instance;
         /// <summary>Like Unity, the first read makes this renderer its own copy of the shared material.</summary>
@@ -153,37 +143,27 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
         public Vector2 size = Vector2.one;
     }
 
     public class ParticleSystem : Component
     {
-        [NonSerialized] bool playing;
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void Clear() { }
+        public void Play() { }
+        public void Stop() { }
     }
-
-    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public AudioMixerGroup outputAudioMixerGroup;
-        public bool loop, mute;
-        public float pitch = 1f, volume = 1f;
+        public bool loop;
+        public float pitch = 1f;
         [NonSerialized] bool playing;
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = true; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void PlayOneShot(AudioClip clip) { }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     public class Canvas : Behaviour
     {
@@ -196,7 +176,6 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, StateMachineBehaviour[]> states = new Dictionary<string, StateMachineBehaviour[]>();
         internal string defaultState;
-        public RuntimeAnimatorController() { }
         public RuntimeAnimatorController(string name) { this.name = name; }
         public RuntimeAnimatorController AddState(string stateName, params StateMachineBehaviour[] behaviours)
         {
@@ -206,7 +185,7 @@ namespace UnityEngine
         }
     }
 
-    public class StateMachineBehaviour : ScriptableObject
+    public class StateMachineBehaviour : Object
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -220,21 +199,17 @@ namespace UnityEngine
         internal AnimatorStateInfo(string stateName, float time) { this.stateName = stateName; normalizedTime = time; }
         /// <summary>Seconds in the state (every state lasts one second).</summary>
         public float normalizedTime { get; }
-        public float length { get { return 1f; } }
         public bool IsName(string name) { return name == stateName; }
     }
 
     /// <summary>
-    /// Remembers parameters and triggers. On its next Update a trigger named like a state of the controller (or Play) leaves
+    /// Remembers triggers (parameters are not kept). On its next Update a trigger named like a state of the controller (or Play) leaves
     /// the current state and enters that one; each Update then calls OnStateUpdate of the current state's behaviours.
     /// </summary>
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        [NonSerialized] Dictionary<string, int> ints = new Dictionary<string, int>();
-        [NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
-        [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] List<string> triggers = new List<string>();
         [NonSerialized] Dictionary<string, StateMachineBehaviour[]> behaviours = new Dictionary<string, StateMachineBehaviour[]>();
         [NonSerialized] RuntimeAnimatorController bound;
@@ -242,13 +217,7 @@ namespace UnityEngine
         [NonSerialized] float stateTime;
 
         public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+        public void SetInteger(string name, int value) { }
         public void Play(string stateName) { playRequest = stateName; }
         /// <summary>Back to the controller's default state on the next Update.</summary>
         public void Rebind() { state = playRequest = null; triggers.Clear(); }

@@ -65,9 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
     public class Rigidbody2D : Component
     {
@@ -76,27 +74,20 @@ namespace UnityEngine
 
         public Vector2 velocity;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public float mass = 1f;
-        public bool simulated = true;
         [NonSerialized] Vector2 force = Vector2.zero;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        public void AddForce(Vector2 force)
         {
-            if (mode == ForceMode2D.Impulse)
-            {
-                if (bodyType == RigidbodyType2D.Dynamic) velocity = new Vector2(velocity.x + force.x / mass, velocity.y + force.y / mass);
-                return;
-            }
             this.force = new Vector2(this.force.x + force.x, this.force.y + force.y);
         }
 
         internal void Step(float dt)
         {
-            if (!simulated || dt <= 0f) return;
+            if (dt <= 0f) return;
             if (bodyType == RigidbodyType2D.Dynamic)
-                velocity = new Vector2(velocity.x + force.x / mass * FixedStep, velocity.y + force.y / mass * FixedStep);
+                velocity = new Vector2(velocity.x + force.x * FixedStep, velocity.y + force.y * FixedStep);
             force = Vector2.zero;
-            if (bodyType != RigidbodyType2D.Static && (velocity.x != 0f || velocity.y != 0f))
+            if (velocity.x != 0f || velocity.y != 0f)
                 transform.position = transform.position + new Vector3(velocity.x * dt, velocity.y * dt, 0f);
         }
     }
@@ -116,22 +107,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 
@@ -188,7 +163,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         // The first active, enabled camera tagged "MainCamera".

@@ -7,31 +7,26 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum Origin360 { Bottom, Right, Top, Left }
-        public enum OriginVertical { Bottom, Top }
+        public enum Type { Filled = 3 }
+        public enum FillMethod { Vertical = 1, Radial360 = 4 }
+        public enum Origin360 { Top = 2 }
+        public enum OriginVertical { Bottom }
 
         public Sprite sprite;
         public Type type;
         public FillMethod fillMethod = FillMethod.Radial360;
         public int fillOrigin;
-        public bool fillClockwise = true;
         float fill = 1f;
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -54,9 +49,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
         public float minValue, maxValue = 1f;
-        public SliderEvent onValueChanged = new SliderEvent();
         float current;
         public float value
         {
@@ -64,23 +57,18 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (v == current) return;
                 current = v;
-                onValueChanged.Invoke(v);
             }
         }
     }
 
-    public class Shadow : MonoBehaviour
+    public class Outline : MonoBehaviour
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
     }
 
-    public class Outline : Shadow { }
-
     public abstract class LayoutGroup : MonoBehaviour { }
     public class GridLayoutGroup : LayoutGroup { }
-    public class HorizontalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : LayoutGroup { }
 }
 
@@ -88,13 +76,10 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        /// <summary>What IsPointerOverGameObject answers; the host sets it while the pointer is over UI.</summary>
-        public static bool Internal_PointerOverUI;
         public static EventSystem current { get; set; }
         public int pixelDragThreshold = 10;
 
-        public bool IsPointerOverGameObject() { return Internal_PointerOverUI; }
-        public bool IsPointerOverGameObject(int pointerId) { return Internal_PointerOverUI; }
+        public bool IsPointerOverGameObject(int pointerId) { return false; }
 
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
