@@ -158,6 +158,15 @@ namespace UnityEngine
             found.AddRange(t.go.components.Where(c => !c.destroyed).OfType<T>());
             foreach (var child in t.children.ToArray()) Collect(child, includeInactive, found);
         }
+        public T GetComponentInParent<T>()
+        {
+            for (var t = transform; t != null; t = t.parentT)
+            {
+                var c = t.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
+        }
     }
 
     public class Behaviour : Component
