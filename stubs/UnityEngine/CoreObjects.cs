@@ -92,8 +92,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var need in new[] { req.m_Type0 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
