@@ -86,7 +86,8 @@ public static class HostGame
     }
 
     /// <summary>The active scene, each active Text with its path (" (off)" in a Button that is not interactable), then each
-    /// active world sprite (not under a Canvas) with its path, position and "flipped": the stand-in for looking at the screen.</summary>
+    /// active SpriteRenderer (a world sprite, even under the Canvas as the combine screen's hearts are; the UI draws with
+    /// Images) with its path, position and "flipped": the stand-in for looking at the screen.</summary>
     public static string Screenshot()
     {
         var lines = new System.Text.StringBuilder("[" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "]\n");
@@ -96,7 +97,7 @@ public static class HostGame
             lines.Append(PathOf(text.transform)).Append(": ").Append(text.text.Replace("\n", "\\n"));
             lines.Append(button != null && !button.interactable ? " (off)\n" : "\n");
         }
-        foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.GetComponentInParent<Canvas>() == null))
+        foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
         {
             var p = sprite.transform.position;
             lines.Append(PathOf(sprite.transform)).Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.0}, {1:0.0})", p.x, p.y));
