@@ -26,6 +26,12 @@ public class BigNumber : MonoBehaviour
             }
 
             number /= (index / 1000d);
+            // A value that rounds up to 1000.0 is shown in the next unit.
+            if (System.Math.Round(number, 1) >= 1000)
+            {
+                number /= 1000;
+                level += 1;
+            }
 
             unit = GetTabUnit(level);
         }
@@ -41,8 +47,8 @@ public class BigNumber : MonoBehaviour
         }
         else
         {
-            // The scaled value is below 1000, so no group separator appears. Any comma left is a
-            // decimal comma, which becomes a dot.
+            // The scaled value rounds below 1000, so no group separator appears. Any comma left is
+            // a decimal comma, which becomes a dot.
             return (number.ToString("N1").Replace(",", ".")) + unit;
         }
     }

@@ -741,10 +741,10 @@ public class DataController : Singleton<DataController>
                 {
                     SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(UpgradeItemNames.Skill_TabHug);
                     // When there is a next level, this is the difference in Parameters[0] between
-                    // rows curLevel + 1 and curLevel, indexed from the current level.
+                    // level curLevel + 1 (row curLevel) and level curLevel (row curLevel - 1, none at 0).
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
-                        inc = skillInfo.data[curLevel + 1].Parameters[0] - skillInfo.data[curLevel].Parameters[0];
+                        inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
                     }
                     else
                         inc = 0;
@@ -756,7 +756,7 @@ public class DataController : Singleton<DataController>
                     SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
-                        inc = skillInfo.data[curLevel + 1].Parameters[0] - skillInfo.data[curLevel].Parameters[0];
+                        inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
                     }
                     else
                         inc = 0;
@@ -770,7 +770,7 @@ public class DataController : Singleton<DataController>
                     SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
-                        inc = skillInfo.data[curLevel + 1].Parameters[0] - skillInfo.data[curLevel].Parameters[0];
+                        inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
                     }
                     else
                         inc = 0;
@@ -782,7 +782,7 @@ public class DataController : Singleton<DataController>
                     SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
-                        inc = skillInfo.data[curLevel + 1].Parameters[0] - skillInfo.data[curLevel].Parameters[0];
+                        inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
                     }
                     else
                         inc = 0;
@@ -837,13 +837,13 @@ public class DataController : Singleton<DataController>
         PlayerPrefs.SetInt(GemCountName, Gem);
         PlayerPrefs.SetInt(HeartAvailableCountName, HeartAvailableCount);
 
-        // Only indices up to Count − 1 are written. Stale entries at higher indices are not
-        // removed, but LoadData stops at the first -1, so a shorter list still reads back
-        // correctly only if no old entry follows it.
+        // Indices up to Count − 1 are written and the one after is removed, so LoadData, which
+        // stops at the first missing entry, reads back no stale heart of a longer list.
         for (int i = 0; i < CreatedHeartList.Count; i++)
         {
             PlayerPrefs.SetInt(CreatedHeartListName + "_" + i, CreatedHeartList[i]);
         }
+        PlayerPrefs.DeleteKey(CreatedHeartListName + "_" + CreatedHeartList.Count);
 
         foreach (KeyValuePair<string, int> pair in UpgradeItemLevels)
             PlayerPrefs.SetInt(pair.Key, pair.Value);
@@ -858,6 +858,7 @@ public class DataController : Singleton<DataController>
         {
             PlayerPrefs.SetInt(CreatedHeartListName + "_" + i, CreatedHeartList[i]);
         }
+        PlayerPrefs.DeleteKey(CreatedHeartListName + "_" + CreatedHeartList.Count);
     }
 
     // 현재 게임 데이터를 저장 (자원)

@@ -90,6 +90,7 @@ public class GameUI : Singleton<GameUI>
         {
             iTween.MoveTo(MainMenues, MainMenuOriginalPosition, 0.5f);
             iTween.MoveTo(SkillPanel, SkillPanel.transform.position + Vector3.right * 200, 0.5f);
+            UIHide = false;
         }
     }
 

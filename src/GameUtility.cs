@@ -35,9 +35,8 @@ public class GameUtility : MonoBehaviour
                     randomPoint -= probs[i];
                 }
             }
-            // Reached when Random.value returns exactly 1. This is the last index of the whole
-            // array even when limit is smaller.
-            return probs.Length - 1;
+            // Reached when Random.value returns exactly 1: the last index within the limit.
+            return limit - 1;
         }
     }
 }

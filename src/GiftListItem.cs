@@ -85,12 +85,14 @@ public class GiftListItem : MonoBehaviour
         RewardButton.interactable = false;
         if (IsGiftByAd)
         {
-            // If ads are not ready, the button stays disabled and no callback restores it.
+            // If ads are not ready, this counts as an ad failure, which restores the button.
             if (UnityADSManager.Instance && UnityADSManager.Instance.IsInitialized)
             {
                 UnityADSManager.Instance.ShowAD(ADResult);
                 
             }
+            else
+                ADResult(false);
         }
         else
         {

@@ -122,12 +122,13 @@ public class HPGenerator : Singleton<HPGenerator>
         {
             if (!PauseGenerateHeart)
             {
-                // Counts down each frame. OnGenerateHeart fires every frame, OnHeartCreating at
-                // most about every 0.2 s, and the time left is saved about once a second so a
-                // restart resumes near where it stopped.
+                // Counts down each frame unless paused. OnGenerateHeart fires every frame,
+                // OnHeartCreating at most about every 0.2 s, and the time left is saved about once
+                // a second so a restart resumes near where it stopped.
                 while (CreateHeartTimeLeft >= 0)
                 {
-                    CreateHeartTimeLeft -= Time.deltaTime;
+                    if (!PauseGenerateHeart)
+                        CreateHeartTimeLeft -= Time.deltaTime;
                     deltaPass += Time.deltaTime;
                     saveTime += Time.deltaTime;
                     if (OnGenerateHeart != null)

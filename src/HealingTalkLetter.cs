@@ -84,6 +84,9 @@ public class HealingTalkLetter : MonoBehaviour
 
     private void OnMouseUpAsButton()
     {
+        // An opened letter only waits to be disabled.
+        if (Opened)
+            return;
         // A tap that begins over UI is ignored so the letter does not open through an overlay.
         if (Input.touchCount > 0)
         {
@@ -100,9 +103,8 @@ public class HealingTalkLetter : MonoBehaviour
         anim.SetTrigger("Open");
         Opened = true;
 
-        // With no arguments, iTween.Stop halts every running iTween in the scene, not just this
-        // letter's move.
-        iTween.Stop();
+        // Halts only this letter's move; other objects' tweens run on.
+        iTween.Stop(gameObject);
 
         Singleton<GameUI>.Instance.ShowTextBallon(textData.GetText(), textData.Type);
         // Cleared on opening so the letter does not come back on the next launch.

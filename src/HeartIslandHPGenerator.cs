@@ -139,12 +139,12 @@ public class HeartIslandHPGenerator : MonoBehaviour
                     OnGenerating(RemainGenerateTime, HPGenerateTime);
                     SkipDelta = 0;
                 }
-            if (OnGenerating != null)
-                if (saveTime >= 1)
-                {
-                    PlayerPrefs.SetFloat(RemainGenerateTimeName + data.IslandID, RemainGenerateTime);
-                    saveTime = 0;
-                }
+            // The time left is saved about once a second, whether or not an island listens.
+            if (saveTime >= 1)
+            {
+                PlayerPrefs.SetFloat(RemainGenerateTimeName + data.IslandID, RemainGenerateTime);
+                saveTime = 0;
+            }
         }
     }
 }

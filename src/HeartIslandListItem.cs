@@ -128,14 +128,13 @@ public class HeartIslandListItem : MonoBehaviour
     public bool generatorInited = false;
     
     /// <summary>
-    /// isTranslated is ignored; UseTranslatedData is always set to true. The icon is dimmed until
-    /// the generator is bound.
+    /// isTranslated sets UseTranslatedData. The icon is dimmed until the generator is bound.
     /// </summary>
     public void SetData(HeartIslandData _data, bool isTranslated = true)
     {
         data = _data;
         dataSettingDone = true;
-        UseTranslatedData = true;
+        UseTranslatedData = isTranslated;
         ProgressBarText.text = string.Empty;
         IconImage.color = new Color(0, 0, 0, 0.5f);
         SetupGenerator();

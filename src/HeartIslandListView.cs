@@ -20,8 +20,8 @@ public partial class HeartIslandListView : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the list items once. Items are looked up by IDs 1 to dataCount, so IDs must be
-    /// contiguous from 1.
+    /// Builds the list items once, when the island data is ready. Items are looked up by IDs 1 to
+    /// dataCount, so IDs must be contiguous from 1.
     /// </summary>
     public void InitializeList()
     {
@@ -73,10 +73,10 @@ public partial class HeartIslandListView : MonoBehaviour
 
                 listItem.RefreshData();
             }
+            ListInited = true;
         }
 
         ResizeList();
-        ListInited = true;
     }
 
     /// <summary>

@@ -201,9 +201,8 @@ public class HeartMonster : MonoBehaviour
             HeartSpriteRenderer.transform.localPosition = new Vector3( -HeartOriginalLocalX, HeartSpriteRenderer.transform.localPosition.y, HeartSpriteRenderer.transform.localPosition.z);
 
             AccesoriesSR.flipX = true;
-            // Unlike the other children, the accessory scale is negated on each left turn rather
-            // than set. Two left turns in a row restore the original scale.
-            AccesoriesSR.transform.localScale = new Vector3( -AccesoriesSR.transform.localScale.x, AccesoriesSR.transform.localScale.y, 
+            // flipX mirrors the accessory, so its scale keeps its positive x on every left turn.
+            AccesoriesSR.transform.localScale = new Vector3( Mathf.Abs(AccesoriesSR.transform.localScale.x), AccesoriesSR.transform.localScale.y, 
                 AccesoriesSR.transform.localScale.z );
             AccesoriesSR.transform.localPosition = new Vector3(-AccesoriesOriginalLocalX, AccesoriesSR.transform.localPosition.y, AccesoriesSR.transform.localPosition.z);
 

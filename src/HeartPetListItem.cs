@@ -56,7 +56,7 @@ public class HeartPetListItem : MonoBehaviour
     {
         data = _data;
         dataSettingDone = true;
-        UseTranslatedData = true;
+        UseTranslatedData = isTranslated;
         IconImage.color = new Color(0, 0, 0, 0.5f);
         ExplainText.text = string.Empty;
     }

@@ -15,14 +15,14 @@ public partial class HeartPetListView : MonoBehaviour {
     }
 
     /// <summary>
-    /// Builds one list item per pet exactly once; later calls return early so the upgrade handler
-    /// is never subscribed twice.
+    /// Builds one list item per pet exactly once, when the pet data is ready; later calls return
+    /// early so the upgrade handler is never subscribed twice.
     /// </summary>
     public void InitializeList() {
         if (ListInited) return;
-        DataController.Instance.OnUpgradeEvent += RefreshData;
 
         if (HeartPetDataManager.Instance.IsDataInited) {
+            DataController.Instance.OnUpgradeEvent += RefreshData;
             // Pet data ids are 1-based, so item i shows data id i + 1; with dataCount 3 the ids
             // are 1, 2 and 3.
             for (int i = 0; i < HeartPetDataManager.Instance.dataCount; i++) {
@@ -65,12 +65,12 @@ public partial class HeartPetListView : MonoBehaviour {
 
                 DataCount++;
             }
+            ListInited = true;
         }
 
-        // Runs even when pet data is not ready yet, in which case the grid stays empty and
-        // DataCount stays at zero.
+        // Runs even when pet data is not ready yet, in which case the grid stays empty, DataCount
+        // stays at zero and a later call builds the list.
         ResizeList();
-        ListInited = true;
     }
 
     /// <summary>

@@ -81,10 +81,12 @@ public class HitHugPlayerController : MonoBehaviour {
 
         anim.speed = 1.5f;
 
-        Singleton<DataController>.Instance.OnUpgradeEvent = null;
+        if (Singleton<DataController>.Instance)
+            Singleton<DataController>.Instance.OnUpgradeEvent = null;
         
         Singleton<AudioManager>.Instance.PlayBGM(BGM.MiniGame);
-        Singleton<DataController>.Instance.MiniGamePlay(1);
+        if (Singleton<DataController>.Instance)
+            Singleton<DataController>.Instance.MiniGamePlay(1);
     }
 
     private void Update()

@@ -59,6 +59,8 @@ public class MovingHeartMon : MonoBehaviour
         state = _state;
         direction = dir;
         spriteRenderer.color = Color.white;
+        TimeDelta = 0f;
+        deltaTimeSec = 0f;
 
         if (RandomSpeed)
         {

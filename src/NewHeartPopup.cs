@@ -30,7 +30,7 @@ public class NewHeartPopup : MonoBehaviour {
     public void MakeIsland() {
         AudioManager.Instance.PlaySFX(SFX.Button);
         heartIslandListView.FindAndMakeIsle(currentID);
-        Close();
+        OnEnd();
     }
 
     public void Close() {

@@ -25,12 +25,11 @@ public class PetMoveBehaviour : StateMachineBehaviour {
        
         if(dir<0f) {
             if (animator.transform.localPosition.x + dir <= MinX) {
-                // The flipped distance is not checked against MaxX again, so a long move can still
-                // go past the other limit.
-                dir = Mathf.Abs(dir);
+                // The flipped distance stops at MaxX and is not flipped back below.
+                dir = Mathf.Min(Mathf.Abs(dir), MaxX - animator.transform.localPosition.x);
             }
         }
-        if (dir > 0f) {
+        else if (dir > 0f) {
             if (animator.transform.localPosition.x + dir >= MaxX) {
                 dir = -dir;
             }

@@ -138,12 +138,11 @@ public class PlayerController : MonoBehaviour
         // heart is full, still rewards but flashes the warning and uses the grey text colour.
         if(monster.heart == primeHeart.GetHeartState() || primeHeart.IsFull)
         {
-            // StopCoroutine by name does not stop a coroutine started from an IEnumerator, so a
-            // previous warning can keep running alongside this one until its 3 seconds end.
+            // Started by name, so StopCoroutine by name ends a previous warning before this one.
             StopCoroutine("HeartWarning");
             // Heart sprites are indexed by heart state minus one, so the state value read here
             // must be at least 1 and no greater than the number of HeartSprites.
-            StartCoroutine(HeartWarning(HeartSprites[(int)primeHeart.GetHeartState() - 1]));
+            StartCoroutine("HeartWarning", HeartSprites[(int)primeHeart.GetHeartState() - 1]);
             SameDirHugging = true;
         }
 
@@ -239,8 +238,8 @@ public class PlayerController : MonoBehaviour
         Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.Hug500Count);
 
         // Dragging is blocked for FoldRigidityDuration after a hug so the same drag cannot
-        // immediately fold onto another monster.
-        if (UseFoldRigidity)
+        // immediately fold onto another monster. Auto-hug blocks it until the loop ends.
+        if (UseFoldRigidity && !IsOnAutoHugging)
         {
             dragHandler.IsDragable = false;
             Invoke("CanDragable", FoldRigidityDuration);

@@ -217,10 +217,10 @@ public class PrimeHeart : MonoBehaviour
     public void LoadHeartMonList()
     {
         //Data Load Start
-        for (int i = 0; i < HeartMons.childCount; i++)
+        for (int i = HeartMons.childCount; i > 0; i--)
         {
-            // Always takes child 0 because the pooled child is expected to leave HeartMons. The
-            // loop bound is read again each pass as childCount falls.
+            // Always takes child 0 because the pooled child leaves HeartMons. The count is read
+            // once, before the children start to leave.
             ObjectPool.current.PoolObject(HeartMons.GetChild(0).gameObject);
         }
         HeartMonsterListData = PlayerPrefs.GetString(HeartMonListName, string.Empty);
@@ -645,7 +645,7 @@ public class PrimeHeart : MonoBehaviour
         if (heartType != HeartState.Gem && IsHeartFull())
         {// 이미 최고로 차있을 경우
             StopCoroutine("HeartWarning");
-            StartCoroutine(HeartWarning(FullHeart));
+            StartCoroutine("HeartWarning", FullHeart);
             return;
         }
 

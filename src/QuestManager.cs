@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -196,8 +197,8 @@ public class QuestManager : Singleton<QuestManager>
     {
         // On first run the stored day defaults to yesterday, so the first launch counts as a
         // consecutive day.
-        string lastLoginDayText = PlayerPrefs.GetString(LastGameRunDay, System.DateTime.Today.AddDays(-1).ToString());
-        System.DateTime lastLoginDay = System.DateTime.Parse(lastLoginDayText);
+        string lastLoginDayText = PlayerPrefs.GetString(LastGameRunDay, System.DateTime.Today.AddDays(-1).ToString(CultureInfo.InvariantCulture));
+        System.DateTime lastLoginDay = System.DateTime.Parse(lastLoginDayText, CultureInfo.InvariantCulture);
 
         long binary = System.DateTime.Today.ToBinary();
         if (System.DateTime.FromBinary(binary).Date != lastLoginDay.Date)//과거가 아닐떼
@@ -217,17 +218,17 @@ public class QuestManager : Singleton<QuestManager>
             }
 
             AddQuestProgress(QuestItems.FiveDaysAttendance);
-            // Dates are stored with DateTime.ToString and read with Parse, so both use the current
-            // culture's format.
-            PlayerPrefs.SetString(LastGameRunDay, System.DateTime.Today.ToString());
+            // Dates are stored with DateTime.ToString and read with Parse, both in the invariant
+            // culture, so a change of the device's language or region still reads them.
+            PlayerPrefs.SetString(LastGameRunDay, System.DateTime.Today.ToString(CultureInfo.InvariantCulture));
         }
         SaveQuestProgress();
     }
 
     public bool CheckAttendance()
     {
-        string lastLoginDayText = PlayerPrefs.GetString(QuestItems.DailyAttendance.ToString(), System.DateTime.Today.AddDays(-1).ToString());
-        System.DateTime lastLoginDay = System.DateTime.Parse(lastLoginDayText);
+        string lastLoginDayText = PlayerPrefs.GetString(QuestItems.DailyAttendance.ToString(), System.DateTime.Today.AddDays(-1).ToString(CultureInfo.InvariantCulture));
+        System.DateTime lastLoginDay = System.DateTime.Parse(lastLoginDayText, CultureInfo.InvariantCulture);
 
         long binary = System.DateTime.Today.ToBinary();
         if (System.DateTime.FromBinary(binary).Date != lastLoginDay.Date)//과거가 아닐떼
@@ -244,7 +245,7 @@ public class QuestManager : Singleton<QuestManager>
         {
             // Claiming records today's date. CheckAttendance then reports it as received until the
             // date changes.
-            PlayerPrefs.SetString(QuestItems.DailyAttendance.ToString(), System.DateTime.Today.ToString());
+            PlayerPrefs.SetString(QuestItems.DailyAttendance.ToString(), System.DateTime.Today.ToString(CultureInfo.InvariantCulture));
 
 
             QuestItemProgressValues[(int)QuestItems.DailyAttendance] = 1f;

@@ -34,7 +34,7 @@ public class ScreenToWorld : MonoBehaviour
             }
             else
             {
-                transform.SetPositionAndRotation(Camera.main.WorldToScreenPoint(worldObject.transform.position), Quaternion.identity);
+                transform.SetPositionAndRotation(worldObject.transform.position, Quaternion.identity);
             }
         }
     }

@@ -58,7 +58,9 @@ public class SkillPrimeHeart : BaseSkillBehaviour {
 
     public override void OnSkillEnded() {
         base.OnSkillEnded();
-        // Restores full alpha so the fading text does not stay invisible once the skill is over.
+        // Stops a running fade and restores full alpha so the text does not stay invisible once
+        // the skill is over.
+        StopCoroutine("showHPText");
         HPText.color = new Color(HPText.color.r, HPText.color.g, HPText.color.b, 1f);
         SnowflowerEffect.Stop();
         PinkSky[0].color = new Color(1f, 1f, 1f, 1f);
@@ -89,7 +91,7 @@ public class SkillPrimeHeart : BaseSkillBehaviour {
                 // Stopping by name restarts the fade cleanly when payouts come faster than
                 // textFadeTime. Only coroutines started by name are stopped this way.
                 StopCoroutine("showHPText");
-                StartCoroutine(showHPText(BigNumber.NumberFormat(GenerateHP)));
+                StartCoroutine("showHPText", BigNumber.NumberFormat(GenerateHP));
                 timeDeltaSec = 0f;
             }
 

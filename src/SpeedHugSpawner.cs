@@ -79,9 +79,10 @@ public class SpeedHugSpawner : MonoBehaviour
             }
             
             // GetObjectByRandom returns null when every object of the chosen type is active, and
-            // this line then throws.
-            var mon = MonsterPool.Instance.GetObjectByRandom().GetComponent<MovingHeartMon>();
-            mon.SetData(MovingHeartMon.State.Moving, dir, toMovePoint.position);
+            // then no creature spawns this time.
+            var monObject = MonsterPool.Instance.GetObjectByRandom();
+            if (monObject != null)
+                monObject.GetComponent<MovingHeartMon>().SetData(MovingHeartMon.State.Moving, dir, toMovePoint.position);
             deltaTime = 0f;
         }
         else

@@ -136,17 +136,14 @@ public class TitleManager : MonoBehaviour
         {
             if (IsReady)
             {
-                // Only touch input is checked against UI; a mouse click over UI still starts the
-                // cinematic.
+                // Only touch input is checked against UI, on every frame the touch is held; a mouse
+                // click over UI still starts the cinematic.
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(0).phase == TouchPhase.Began)
+                    if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
                     {
-                        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
-                        {
-                            Debug.Log("Touched the UI");
-                            return;
-                        }
+                        Debug.Log("Touched the UI");
+                        return;
                     }
                 }
 

@@ -10,6 +10,7 @@ public class TutorialManager : MonoBehaviour {
 
     private void OnEnable()
     {
+        CurrentIndex = 0;
         for(int i = 0; i < PageRoot.transform.childCount; i++)
         {
             PageRoot.transform.GetChild(i).gameObject.SetActive(false);

@@ -49,8 +49,8 @@ public class UnityADSManager : Singleton<UnityADSManager>
     private void ADResult(ShowResult result)
     {
         bool completed = false;
-        // A skipped ad also counts as watched: it grants quest progress and reports true.
-        if (result == ShowResult.Finished || result == ShowResult.Skipped)
+        // Only an ad watched to its end counts: it grants quest progress and reports true.
+        if (result == ShowResult.Finished)
         {
             if (Singleton<QuestManager>.Instance)
                 Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.AdWatchCount);

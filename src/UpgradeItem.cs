@@ -51,7 +51,7 @@ public class UpgradeItem : MonoBehaviour
         Initialize();
         data = _data;
         dataSettingDone = true;
-        UseTranslatedData = true;
+        UseTranslatedData = isTranslated;
         RefreshData();
     }
 
@@ -80,6 +80,10 @@ public class UpgradeItem : MonoBehaviour
 
     void OnDestroy()
     {
+        if (IsInit && upgradeButton.item == UpgradeItemNames.Heart_AutoCreate && Singleton<HPGenerator>.Instance != null)
+        {
+            Singleton<HPGenerator>.Instance.OnHeartCreating.RemoveListener(GetComponent<ListItemProgressBar>().OnProgressing);
+        }
         upgradeButton.OnUpdateUpgrade -= OnUpdateUpgrade;
         upgradeButton = null;
         // Singleton.Instance can be null during teardown, once DataController is destroyed and no
@@ -174,6 +178,11 @@ public class UpgradeItem : MonoBehaviour
                     if (sdata.skillItemID == UpgradeItemNames.Skill_TabHug)
                     {
                         parm[1] = BigNumber.NumberFormat(Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) / 10);
+                    }
+
+                    if (sdata.skillItemID == UpgradeItemNames.IncreaseSpecialHeartMonChance)
+                    {
+                        parm[0] = (sdata.data[upgradeButton.level - 1].Parameters[0] * 100f).ToString("N1");
                     }
 
                     translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), parm);

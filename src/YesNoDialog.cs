@@ -35,19 +35,22 @@ public class YesNoDialog : MonoBehaviour
 
     public void OnYesClick()
     {
-        if (OnPositiveClick != null)
-            OnPositiveClick();
+        Action callback = OnPositiveClick;
         CloseDialog();
+        if (callback != null)
+            callback();
     }
     public void OnNoClick()
     {
-        if (OnNegativeClick != null)
-            OnNegativeClick();
+        Action callback = OnNegativeClick;
         CloseDialog();
+        if (callback != null)
+            callback();
     }
 
     /// <summary>
-    /// Both handlers are cleared on close, so each callback passed to Show fires at most once.
+    /// Both handlers are cleared on close, before the clicked one runs, so each callback passed to
+    /// Show fires at most once and may show this dialog again.
     /// </summary>
     public void CloseDialog()
     {

@@ -90,6 +90,8 @@ public class LobbyJobsTests
         Assert.False(Active("NoHeartMonProductionIcon"));
         HostGame.Wait(60f);
         Assert.Equal(10, Mons.childCount);
+        // Each wanderer's accessory faces the way its body does, mirrored by flipX alone.
+        Assert.All(Mons.GetComponentsInChildren<HeartMonster>(), m => Assert.Equal((m.GetComponent<SpriteRenderer>().flipX, 1f), (m.AccesoriesSR.flipX, m.AccesoriesSR.transform.localScale.x)));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -226,6 +228,7 @@ public class LobbyJobsTests
         HostGame.Run("click TutorialPanel/PrevButton");
         HostGame.Run("click TutorialPanel/PrevButton");
         Assert.True(Active("TutorialPanel/Pages/Page2"));
+        var tutorial = Object.FindObjectOfType<TutorialManager>();
         HostGame.Run("click TutorialPanel/QuitButton");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Active("TutorialPanel"));
@@ -233,6 +236,19 @@ public class LobbyJobsTests
         Assert.DoesNotContain("NoticeDialog/No", HostGame.Screenshot());
         HostGame.Run("click NoticeDialog/YesButton");
         Assert.Equal(50, Data.Gem);
+        // Shown again, the tutorial starts over at its first page.
+        tutorial.Show();
+        HostGame.Run("click TutorialPanel/NextButton");
+        Assert.Equal((false, true), (Active("TutorialPanel/Pages/Page0"), Active("TutorialPanel/Pages/Page1")));
+        HostGame.Run("click TutorialPanel/QuitButton");
+        // A dialog's answer may ask the next question on the same dialog.
+        var dialog = GameUI.Instance.yesnoDialog;
+        bool second = false;
+        dialog.Show(() => dialog.Show(() => second = true));
+        HostGame.Run("click YesNoDialog/YesButton");
+        Assert.True(Active("YesNoDialog"));
+        HostGame.Run("click YesNoDialog/YesButton");
+        Assert.Equal((true, false), (second, Active("YesNoDialog")));
         Assert.Empty(Engine.Exceptions);
 
         PlayerPrefs.Save();

@@ -142,6 +142,22 @@ public class MenuJobsTests
         Assert.Equal("59:59", GameObject.Find("FreeGift/RewardButton/RewardGetText").GetComponent<Text>().text);
         Assert.Equal(3599, PlayerPrefs.GetInt(GiftListItem.coolTimeName + "FreeGift"));
 
+        // A skipped ad, or no ads service, pays nothing and leaves the gift to claim.
+        try
+        {
+            UnityEngine.Advertisements.Advertisement.TestResult = UnityEngine.Advertisements.ShowResult.Skipped;
+            HostGame.Run("click AdGift");
+            HostGame.Wait(0.3f);
+            Assert.Equal((10, true, 0f), (Data.Gem, ButtonAt("AdGift/RewardButton").interactable, QuestManager.Instance.QuestItemProgressValues[(int)QuestItems.AdWatchCount]));
+            UnityEngine.Advertisements.Advertisement.TestInitialized = false;
+            HostGame.Run("click AdGift");
+            Assert.Equal((10, true), (Data.Gem, ButtonAt("AdGift/RewardButton").interactable));
+        }
+        finally
+        {
+            UnityEngine.Advertisements.Advertisement.TestResult = UnityEngine.Advertisements.ShowResult.Finished;
+            UnityEngine.Advertisements.Advertisement.TestInitialized = true;
+        }
         HostGame.Run("click AdGift");
         Assert.Equal(10, Data.Gem);
         HostGame.Wait(0.3f);

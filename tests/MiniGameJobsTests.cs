@@ -114,6 +114,16 @@ public class MiniGameJobsTests
     {
         HostGame.Start(TestSave.NewFolder(), "SpeedHug");
         var player = Object.FindObjectOfType<SpeedHugPlayerController>();
+        // With every pooled creature out, a spawn finds none and the round goes on.
+        HostGame.Run("wait 0.1");
+        var pool = MonsterPool.Instance;
+        for (int i = 0; i < 3 * pool.PoolSize; i++) pool.GetObject(i % 3);
+        var all = pool.GetActiveObjects();
+        foreach (var o in all) { o.transform.position = new Vector3(0, 50f, 0); o.GetComponent<MovingHeartMon>().StopMoving(); }
+        HostGame.Run("wait 3.5");
+        Assert.True(player.IsPlaying);
+        Assert.Empty(Engine.Exceptions);
+        foreach (var o in all) pool.Release(o);
         HostGame.Run("wait 20");
         Assert.False(player.IsPlaying);
         Assert.True(MonsterPool.Instance.GetActiveObjects().All(o => !o.activeSelf || o.GetComponent<MovingHeartMon>().state != MovingHeartMon.State.Moving));

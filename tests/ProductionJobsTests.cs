@@ -146,6 +146,10 @@ public class ProductionJobsTests
         HostGame.Wait(10f);
         Assert.InRange(bar.ProgressBarImage.value, 0.9f, 0.96f);
         Assert.StartsWith("17", bar.ProgressBarText.text);
+        HPGenerator.Instance.PauseGenerateHeart = true; // paused, the countdown holds
+        HostGame.Wait(5f);
+        Assert.InRange(bar.ProgressBarImage.value, 0.9f, 0.96f);
+        HPGenerator.Instance.PauseGenerateHeart = false;
         HostGame.Wait(169f);
         Assert.Equal(hearts, data.HeartAvailableCount);
         HostGame.Wait(2f);

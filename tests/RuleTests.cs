@@ -71,6 +71,10 @@ public class RuleTests
         Assert.Equal(new[] { 30.0, 29 }, new[] { 1, 2 }.Select(l => dc.GetUpgradeItemPower(U.HeartMon_FullHeart, l)));
         // Skills: the row's PARAM_1, none at level 0 or past the table.
         Assert.Equal(new[] { 0.0, 10, 20, 0 }, new[] { 0, 1, 3, 4 }.Select(l => { dc.UpgradeLevel(U.Skill_PrimeHeart, l); return dc.GetUpgradeItemPower(U.Skill_PrimeHeart); }));
+        // and their next increase is the next level's PARAM_1 less this one's, none at the table's last level.
+        foreach (var skill in new[] { U.Skill_TabHug, U.Skill_FreeHug, U.Skill_PrimeHeart })
+            Assert.Equal(new[] { 10.0, 5, 5, 0 }, new[] { 0, 1, 2, 3 }.Select(l => { dc.UpgradeLevel(skill, l); return dc.GetNextIncreaseAmount(skill); }));
+        Assert.Equal(new[] { 5.0, 0, 0, 0 }, new[] { 0, 1, 2, 3 }.Select(l => { dc.UpgradeLevel(U.Skill_SpecialHeart, l); return dc.GetNextIncreaseAmount(U.Skill_SpecialHeart); }));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -93,6 +97,11 @@ public class RuleTests
         Assert.Equal((1234.5, 42, 3), (dc.HealingPower, dc.Gem, dc.HeartAvailableCount));
         Assert.Equal(new[] { 4, 2, 1 }, dc.CreatedHeartList);
         Assert.Equal((7, 5, 1), (dc.GetUpgradeLevel(U.HugPowerLevel), dc.GetUpgradeLevel(U.HeartPetLevel, 2), dc.GetUpgradeLevel(U.HeartIslandLevel, 2)));
+
+        // A shorter list saved over a longer one reads back as it is.
+        dc.CreatedHeartList = new List<int> { 4 };
+        dc.SaveAll();
+        Assert.Equal(new[] { 4 }, Fresh(folder).CreatedHeartList);
     }
 
     [Fact]
@@ -210,6 +219,42 @@ public class RuleTests
     }
 
     [Fact]
+    public void AListViewStartedBeforeItsDataBuildsOnALaterCall()
+    {
+        Game();
+        var pets = HeartPetDataManager.Instance;
+        var builtView = GameUI.Instance.PanelArea.GetComponentInChildren<HeartPetListView>(true);
+        pets.IsDataInited = false;
+        var view = B.Add<HeartPetListView>("LatePetList");
+        view.grid = B.Add<UnityEngine.UI.VerticalLayoutGroup>("LatePetGrid", view.transform);
+        view.ListItemPrefab = builtView.ListItemPrefab;
+        view.petManager = builtView.petManager;
+        HostGame.Wait(0.1f); // its Start finds no data
+        Assert.Equal(0, view.grid.transform.childCount);
+        pets.IsDataInited = true;
+        view.InitializeList();
+        Assert.Equal(pets.dataCount, view.grid.transform.childCount);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ScreenToWorldFollowsItsTargetOnACanvasInTheWorld()
+    {
+        Game();
+        var target = B.Obj("Target").At(3f, 2f);
+        var follower = B.Add<ScreenToWorld>("Follower");
+        follower.canvas = B.Add<Canvas>("WorldCanvas");
+        follower.canvas.renderMode = RenderMode.WorldSpace;
+        follower.TargetCamera = Camera.main;
+        follower.worldObject = target;
+        follower.Always = true;
+        target.At(-4f, 1f);
+        HostGame.Wait(0.1f);
+        Assert.Equal(new Vector3(-4f, 1f, 0), follower.transform.position);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void QuestIslandRewardsStepAndAttendanceCountsDays()
     {
         Game();
@@ -236,6 +281,18 @@ public class RuleTests
         Assert.False(q.CheckAttendance());
         PlayerPrefs.SetString(QuestItems.DailyAttendance.ToString(), DateTime.Today.ToString());
         Assert.True(q.CheckAttendance());
+        // A day saved under one language and region still reads under another.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+            PlayerPrefs.DeleteKey(QuestManager.LastGameRunDay);
+            q.CheckLastGameRunDay();
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            q.CheckLastGameRunDay();
+            Assert.Equal((2f, 4f), Days());
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Empty(Engine.Exceptions);
     }
 }

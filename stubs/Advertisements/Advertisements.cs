@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): always initialized and ready; Show reports Finished a few frames later.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): initialized and ready; Show reports Finished a few frames later
+// (a test may set the service down or the result to Skipped).
 using System;
 using System.Collections;
 
@@ -15,9 +16,13 @@ namespace UnityEngine.Advertisements
     {
         private static Runner runner;
 
+        /// <summary>Whether the ads service is up, and what the next ad reports: only a test's own call changes them.</summary>
+        public static bool TestInitialized = true;
+        public static ShowResult TestResult = ShowResult.Finished;
+
         public static bool isInitialized
         {
-            get { return true; }
+            get { return TestInitialized; }
         }
 
         public static bool IsReady()
@@ -25,7 +30,7 @@ namespace UnityEngine.Advertisements
             return true;
         }
 
-        /// <summary>Reports Finished through the options' callback three frames later, as after a real ad.</summary>
+        /// <summary>Reports the result through the options' callback three frames later, as after a real ad.</summary>
         public static void Show(string placementId, ShowOptions options)
         {
             if (!runner)
@@ -34,7 +39,7 @@ namespace UnityEngine.Advertisements
                 Object.DontDestroyOnLoad(obj);
                 runner = obj.AddComponent<Runner>();
             }
-            runner.StartCoroutine(Report(options, ShowResult.Finished));
+            runner.StartCoroutine(Report(options, TestResult));
         }
 
         private static IEnumerator Report(ShowOptions options, ShowResult result)

@@ -15,10 +15,18 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
+        /// <summary>Starts the coroutine method of that name; only a coroutine started this way stops by its name.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var co = StartCoroutine((IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }));
+            co.methodName = methodName;
+            return co;
+        }
         public void StopCoroutine(IEnumerator routine) { Engine.Coroutines.ForEach(c => { if (c.owner == this && c.root == routine) c.done = true; }); }
         public void StopCoroutine(string methodName)
         {
-            Engine.Coroutines.ForEach(c => { if (c.owner == this && c.root.GetType().Name.StartsWith("<" + methodName + ">")) c.done = true; });
+            Engine.Coroutines.ForEach(c => { if (c.owner == this && c.methodName == methodName) c.done = true; });
         }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
@@ -49,6 +57,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
+        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, atEndOfFrame;
         internal int afterFrame;

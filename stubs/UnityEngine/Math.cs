@@ -130,6 +130,7 @@ namespace UnityEngine
         public static float Floor(float f) { return MathF.Floor(f); }
         public static int FloorToInt(float f) { return (int)MathF.Floor(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Repeat(float t, float length) { return Clamp(t - MathF.Floor(t / length) * length, 0f, length); }
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
     }

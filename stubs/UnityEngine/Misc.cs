@@ -163,7 +163,7 @@ namespace UnityEngine
         public void Stop() { playing = false; }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour
     {

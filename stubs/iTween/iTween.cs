@@ -34,12 +34,12 @@ public class iTween : MonoBehaviour
         Run(target, Kind.Shake, amount, time);
     }
 
-    /// <summary>Stops every running tween: moves stay where they are, punches and shakes go back to where they began.</summary>
-    public static void Stop()
+    /// <summary>Stops the object's running tweens: moves stay where they are, punches and shakes go back to where they began.</summary>
+    public static void Stop(GameObject target)
     {
-        foreach (iTween tween in running.ToArray())
+        foreach (iTween tween in target.GetComponents<iTween>())
         {
-            if (tween)
+            if (tween.live)
             {
                 tween.Finish(tween.kind != Kind.Move);
             }
