@@ -13,7 +13,8 @@ public class PetMoveBehaviour : StateMachineBehaviour {
 
     /// <summary>
     /// Picks a random offset within ±MaxJourneyDistance. If that would pass MovingRange (x is the
-    /// minimum, y the maximum), the direction is flipped. The check uses local x.
+    /// minimum, y the maximum), the direction is flipped and the move stops at the other limit.
+    /// The check uses local x.
     /// </summary>
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         startTime = Time.time;
@@ -25,13 +26,13 @@ public class PetMoveBehaviour : StateMachineBehaviour {
        
         if(dir<0f) {
             if (animator.transform.localPosition.x + dir <= MinX) {
-                // The flipped distance stops at MaxX and is not flipped back below.
+                // The flipped distance stops at MaxX and is not flipped back.
                 dir = Mathf.Min(Mathf.Abs(dir), MaxX - animator.transform.localPosition.x);
             }
         }
         else if (dir > 0f) {
             if (animator.transform.localPosition.x + dir >= MaxX) {
-                dir = -dir;
+                dir = -Mathf.Min(dir, animator.transform.localPosition.x - MinX);
             }
         }
 
