@@ -256,12 +256,9 @@ public class HeartMonster : MonoBehaviour
         this.heart = heart;
 
         BirthEffect.Play();
-        // Full keeps the prefab's own heart sprite; other states index HeartSprites by the enum
-        // value, so that array must follow the HeartState order.
-        if (heart != HeartState.Full)
-        {
-            HeartSpriteRenderer.sprite = HeartSprites[(int)heart];
-        }
+        // Every state, Full too since a pooled monster keeps its last sprite, indexes HeartSprites
+        // by the enum value, so that array must follow the HeartState order.
+        HeartSpriteRenderer.sprite = HeartSprites[(int)heart];
 
         if(heart == HeartState.Gem)
         {

@@ -93,6 +93,14 @@ public class LobbyJobsTests
         // Each wanderer's accessory faces the way its body does, mirrored by flipX alone.
         Assert.All(Mons.GetComponentsInChildren<HeartMonster>(), m => Assert.Equal((m.GetComponent<SpriteRenderer>().flipX, 1f), (m.AccesoriesSR.flipX, m.AccesoriesSR.transform.localScale.x)));
         Assert.Empty(Engine.Exceptions);
+
+        // One kind shown, and the next birth but one is the 30th: a hugged half's monster comes back with the full heart on it.
+        Enter(TestSave.Returning(() => { for (int i = 1; i < 5; i++) PlayerPrefs.SetInt(DataController.HeartMonVisibleSettingName + i, 0); PlayerPrefs.SetInt(PrimeHeart.FullHeartMonOrderName, 28); }));
+        Assert.Equal(HeartState.HalfLeft, Hug());
+        var full = NextMonster();
+        Assert.Equal(HeartState.Full, full.heart);
+        Assert.Equal(full.HeartSprites[(int)HeartState.Full], full.HeartSpriteRenderer.sprite);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
