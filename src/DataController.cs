@@ -270,7 +270,7 @@ public class DataController : Singleton<DataController>
         }
 
         // 하트몬을 개별적으로 레벨업 하기 위해 각 하트몬 별 개별 레벨 서정
-        for (int i = 0; i <= Singleton<HeartPetDataManager>.Instance.dataCount; i++)
+        for (int i = 0; i <= HeartPetDataManager.Instance.dataCount; i++)
         {
             string itemName = UpgradeItemNames.HeartPetLevel.ToString() + "_" + i;
             UpgradeItemLevels.Add(itemName, 1);
@@ -395,9 +395,9 @@ public class DataController : Singleton<DataController>
                 {
                     cost = 0;
                 }
-                else if (Singleton<SkillDataManager>.Instance != null)
+                else if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (curLevel <= skillInfo.data.Count)
                         cost = skillInfo.data[curLevel - 1].DiamondCost;
                     else
@@ -409,9 +409,9 @@ public class DataController : Singleton<DataController>
                 {
                     cost = 0;
                 }
-                else if (Singleton<SkillDataManager>.Instance != null)
+                else if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (curLevel <= skillInfo.data.Count)
                         cost = skillInfo.data[curLevel - 1].DiamondCost;
                     else
@@ -425,9 +425,9 @@ public class DataController : Singleton<DataController>
                 {
                     cost = 0;
                 }
-                else if (Singleton<SkillDataManager>.Instance != null)
+                else if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (curLevel <= skillInfo.data.Count)
                         cost = skillInfo.data[curLevel - 1].DiamondCost;
                     else
@@ -439,9 +439,9 @@ public class DataController : Singleton<DataController>
                 {
                     cost = 0;
                 }
-                else if (Singleton<SkillDataManager>.Instance != null)
+                else if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (curLevel <= skillInfo.data.Count)
                         cost = skillInfo.data[curLevel - 1].DiamondCost;
                     else
@@ -645,9 +645,9 @@ public class DataController : Singleton<DataController>
             case UpgradeItemNames.Skill_TabHug:
                 // Level n reads Parameters[0] from row n-1. Level 0, a missing manager or a level
                 // beyond the table all give 0.
-                if (Singleton<SkillDataManager>.Instance != null && level > 0)
+                if (SkillDataManager.Instance != null && level > 0)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if(level <= skillInfo.data.Count)
                         power = skillInfo.data[level - 1].Parameters[0];
                     else
@@ -657,9 +657,9 @@ public class DataController : Singleton<DataController>
                     power = 0;
                 break;
             case UpgradeItemNames.Skill_FreeHug:
-                if (Singleton<SkillDataManager>.Instance != null && level > 0)
+                if (SkillDataManager.Instance != null && level > 0)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (level <= skillInfo.data.Count)
                         power = skillInfo.data[level - 1].Parameters[0];
                     else
@@ -671,9 +671,9 @@ public class DataController : Singleton<DataController>
             case UpgradeItemNames.Skill_Refill:
                 break;
             case UpgradeItemNames.Skill_PrimeHeart:
-                if (Singleton<SkillDataManager>.Instance != null && level > 0)
+                if (SkillDataManager.Instance != null && level > 0)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (level <= skillInfo.data.Count)
                         power = skillInfo.data[level - 1].Parameters[0];
                     else
@@ -683,9 +683,9 @@ public class DataController : Singleton<DataController>
                     power = 0;
                 break;
             case UpgradeItemNames.Skill_SpecialHeart:
-                if (Singleton<SkillDataManager>.Instance != null && level > 0)
+                if (SkillDataManager.Instance != null && level > 0)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (level <= skillInfo.data.Count)
                         power = skillInfo.data[level - 1].Parameters[0];
                     else
@@ -737,9 +737,9 @@ public class DataController : Singleton<DataController>
             case UpgradeItemNames.Max:
                 break;
             case UpgradeItemNames.Skill_TabHug:
-                if (Singleton<SkillDataManager>.Instance != null)
+                if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(UpgradeItemNames.Skill_TabHug);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(UpgradeItemNames.Skill_TabHug);
                     // When there is a next level, this is the difference in Parameters[0] between
                     // level curLevel + 1 (row curLevel) and level curLevel (row curLevel - 1, none at 0).
                     if (skillInfo.data.Count >= curLevel + 1)
@@ -751,9 +751,9 @@ public class DataController : Singleton<DataController>
                 }
                 break;
             case UpgradeItemNames.Skill_FreeHug:
-                if (Singleton<SkillDataManager>.Instance != null)
+                if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
                         inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
@@ -765,9 +765,9 @@ public class DataController : Singleton<DataController>
             case UpgradeItemNames.Skill_Refill:
                 break;
             case UpgradeItemNames.Skill_PrimeHeart:
-                if (Singleton<SkillDataManager>.Instance != null)
+                if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
                         inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);
@@ -777,9 +777,9 @@ public class DataController : Singleton<DataController>
                 }
                 break;
             case UpgradeItemNames.Skill_SpecialHeart:
-                if (Singleton<SkillDataManager>.Instance != null)
+                if (SkillDataManager.Instance != null)
                 {
-                    SkillData skillInfo = Singleton<SkillDataManager>.Instance.GetSkillData(item);
+                    SkillData skillInfo = SkillDataManager.Instance.GetSkillData(item);
                     if (skillInfo.data.Count >= curLevel + 1)
                     {
                         inc = skillInfo.data[curLevel].Parameters[0] - (curLevel > 0 ? skillInfo.data[curLevel - 1].Parameters[0] : 0);

@@ -57,21 +57,21 @@ public class GameUI : Singleton<GameUI>
         base.Start();
         // Every subscription made here is removed in OnDestroy, so a new one needs a matching
         // removal there.
-        Singleton<HPGenerator>.Instance.OnGenerateHPPerSec += OnGenerateHPPerSec;
+        HPGenerator.Instance.OnGenerateHPPerSec += OnGenerateHPPerSec;
         // Replaces any Inspector value. A scene object named "HPperSecStartPosition" must exist,
         // or GetComponent is called on null and throws.
         HPperSecTextPosition = GameObject.Find("HPperSecStartPosition").GetComponent<RectTransform>();
-        Singleton<DataController>.Instance.OnAssetValueChanged += OnAssetValueChanged;
-        Singleton<DataController>.Instance.OnUpgradeEvent += OnUpgradeUpdate;
-        HugPowerText.text = BigNumber.NumberFormat(Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel), 0);
-        HpPerSecText.text = BigNumber.NumberFormat(Singleton<HPGenerator>.Instance.HPPerSecond, 0);
-        HealingPowerText.text = BigNumber.NumberFormat(Singleton<DataController>.Instance.HealingPower, 0);
-        GemCountText.text = Singleton<DataController>.Instance.Gem.ToString();
+        DataController.Instance.OnAssetValueChanged += OnAssetValueChanged;
+        DataController.Instance.OnUpgradeEvent += OnUpgradeUpdate;
+        HugPowerText.text = BigNumber.NumberFormat(DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel), 0);
+        HpPerSecText.text = BigNumber.NumberFormat(HPGenerator.Instance.HPPerSecond, 0);
+        HealingPowerText.text = BigNumber.NumberFormat(DataController.Instance.HealingPower, 0);
+        GemCountText.text = DataController.Instance.Gem.ToString();
         ClosePanelArea();
         // Must be captured before the offset below so ShowMainMenu can tween back to the true
         // position.
         MainMenuOriginalPosition = MainMenues.transform.position;
-        if (Singleton<DataController>.Instance.GameStarted == false)
+        if (DataController.Instance.GameStarted == false)
         {
             // Before the game has started, the menus are shifted 500 units up and the skill panel
             // 200 units left; ShowMainMenu reverses both.
@@ -114,12 +114,12 @@ public class GameUI : Singleton<GameUI>
         switch (type)
         {
             case UpgradeItemNames.HugPowerLevel:
-                HugPowerText.text = BigNumber.NumberFormat(Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel), 0);
+                HugPowerText.text = BigNumber.NumberFormat(DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel), 0);
                 break;
             case UpgradeItemNames.HeartPetLevel:
                 // A pet level change alters the rate, so it is recomputed before being shown.
-                Singleton<HPGenerator>.Instance.CalculateHPperSecond();
-                HpPerSecText.text = BigNumber.NumberFormat(Singleton<HPGenerator>.Instance.HPPerSecond, 0);
+                HPGenerator.Instance.CalculateHPperSecond();
+                HpPerSecText.text = BigNumber.NumberFormat(HPGenerator.Instance.HPPerSecond, 0);
                 break;
         }
     }
@@ -127,21 +127,21 @@ public class GameUI : Singleton<GameUI>
     private void OnAssetValueChanged(double hp, int gem)
     {
         HealingPowerText.text = BigNumber.NumberFormat(hp, 0);
-        GemCountText.text = Singleton<DataController>.Instance.Gem.ToString();
+        GemCountText.text = DataController.Instance.Gem.ToString();
     }
 
     private void OnDestroy()
     {
         // Guards against the other singleton already being gone when this object is torn down.
-        if (Singleton<HPGenerator>.Instance != null)
+        if (HPGenerator.Instance != null)
         {
-            Singleton<HPGenerator>.Instance.OnGenerateHPPerSec -= OnGenerateHPPerSec;
+            HPGenerator.Instance.OnGenerateHPPerSec -= OnGenerateHPPerSec;
         }
 
-        if (Singleton<DataController>.Instance != null)
+        if (DataController.Instance != null)
         {
-            Singleton<DataController>.Instance.OnAssetValueChanged -= OnAssetValueChanged;
-            Singleton<DataController>.Instance.OnUpgradeEvent -= OnUpgradeUpdate;
+            DataController.Instance.OnAssetValueChanged -= OnAssetValueChanged;
+            DataController.Instance.OnUpgradeEvent -= OnUpgradeUpdate;
         }
     }
 
@@ -151,7 +151,7 @@ public class GameUI : Singleton<GameUI>
     /// </summary>
     public void ShowPanelArea(int index)
     {
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.Button);
+        AudioManager.Instance.PlaySFX(SFX.Button);
         for (int i = 0; i < PanelArea.transform.childCount; i++)
         {
             if (i != index)
@@ -170,7 +170,7 @@ public class GameUI : Singleton<GameUI>
     /// </summary>
     public void ShowPanelArea(GameObject targetObject)
     {
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.Button);
+        AudioManager.Instance.PlaySFX(SFX.Button);
         for (int i = 0; i < PanelArea.transform.childCount; i++)
         {
             if (PanelArea.transform.GetChild(i).gameObject != targetObject)
@@ -208,7 +208,7 @@ public class GameUI : Singleton<GameUI>
 
     public void OnGenerateHPPerSec(double amount)
     {
-        HealingPowerText.text = BigNumber.NumberFormat(Singleton<DataController>.Instance.HealingPower, 0);
+        HealingPowerText.text = BigNumber.NumberFormat(DataController.Instance.HealingPower, 0);
 
         if (HPperSecRaisingTextPrefab != null)
         {

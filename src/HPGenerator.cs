@@ -53,9 +53,9 @@ public class HPGenerator : Singleton<HPGenerator>
     {
         // Island IDs are 1-based and counted by CreatedHeartList. Missing data is skipped, and
         // only islands with unlockLevel above 0 get a generator.
-        for (int i = 0; i < Singleton<DataController>.Instance.CreatedHeartList.Count; i++)
+        for (int i = 0; i < DataController.Instance.CreatedHeartList.Count; i++)
         {
-            HeartIslandData heartIsland = Singleton<HeartIslandDataManager>.Instance.GetHeartIslandData(i+1);
+            HeartIslandData heartIsland = HeartIslandDataManager.Instance.GetHeartIslandData(i+1);
 
             if (heartIsland == null) continue;
             if (heartIsland.unlockLevel > 0)
@@ -73,7 +73,7 @@ public class HPGenerator : Singleton<HPGenerator>
             HeartIslandHPGenerator _lc = Instantiate(hiGeneratorPrefab);
             _lc.transform.SetParent(this.transform);
             
-            _lc.ConstructIsland(Singleton<HeartIslandDataManager>.Instance.GetHeartIslandData(_heartIslandID));
+            _lc.ConstructIsland(HeartIslandDataManager.Instance.GetHeartIslandData(_heartIslandID));
 
             hiGenerators.Add(_heartIslandID, _lc);
         }
@@ -98,8 +98,8 @@ public class HPGenerator : Singleton<HPGenerator>
         switch (key)
         {
             case HPGenerateType.Hug:
-                Singleton<DataController>.Instance.HealingPower
-                    += Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel);
+                DataController.Instance.HealingPower
+                    += DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel);
                 break;
         }
     }
@@ -114,7 +114,7 @@ public class HPGenerator : Singleton<HPGenerator>
         
         float deltaPass = 0;
         float saveTime = 0;
-        CreateHeartTime = (float)Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_AutoCreate);
+        CreateHeartTime = (float)DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_AutoCreate);
         // Resumes from the saved time left, defaulting to the full duration.
         CreateHeartTimeLeft = PlayerPrefs.GetFloat(DataController.CreateHeartTimeLeftName, CreateHeartTime);
 
@@ -152,7 +152,7 @@ public class HPGenerator : Singleton<HPGenerator>
             yield return new WaitForEndOfFrame();
             // The duration is re-read after each cycle, so a Heart_AutoCreate upgrade applies from
             // the next heart.
-            CreateHeartTime = (float)Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_AutoCreate);
+            CreateHeartTime = (float)DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_AutoCreate);
             CreateHeartTimeLeft = CreateHeartTime;
         }
     }
@@ -163,13 +163,13 @@ public class HPGenerator : Singleton<HPGenerator>
         HPPerSecond = 0;
 
         // Pet IDs run from 1 to dataCount, and only pets with unlockLevel above 0 add to the rate.
-        for (int i = 0; i < Singleton<HeartPetDataManager>.Instance.dataCount; i++)
+        for (int i = 0; i < HeartPetDataManager.Instance.dataCount; i++)
         {
-            HeartPetData heartPetData = Singleton<HeartPetDataManager>.Instance.GetData(i + 1);
+            HeartPetData heartPetData = HeartPetDataManager.Instance.GetData(i + 1);
             
             if (heartPetData.unlockLevel > 0)
             {
-                HPPerSecond += Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HeartPetLevel, 0,
+                HPPerSecond += DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HeartPetLevel, 0,
                     heartPetData.requiredHugLevel, heartPetData.Level);
             }
         }
@@ -188,7 +188,7 @@ public class HPGenerator : Singleton<HPGenerator>
             {
                 if (HPPerSecond > 0)
                 {
-                    Singleton<DataController>.Instance.HealingPower += HPPerSecond;
+                    DataController.Instance.HealingPower += HPPerSecond;
                     if (OnGenerateHPPerSec != null)
                         OnGenerateHPPerSec(HPPerSecond);
                 }

@@ -35,7 +35,7 @@ public class HealingTalkLetter : MonoBehaviour
     {
         if (TextID > -1)
         {
-            textData = Singleton<EmotionTextDataManager>.Instance.GetTextData(TextID);
+            textData = EmotionTextDataManager.Instance.GetTextData(TextID);
 
             // Type indexes SealingSprites, so the sprite order must follow LetterType.
             Sealing((LetterType)textData.Type);
@@ -70,7 +70,7 @@ public class HealingTalkLetter : MonoBehaviour
         CreateEffect.Play();
 
         spriteRenderer.color = Color.white;
-        textData = Singleton<EmotionTextDataManager>.Instance.GetTextData(TextID);
+        textData = EmotionTextDataManager.Instance.GetTextData(TextID);
         
         PlayerPrefs.SetInt(HealingLetterIDName, _id);
 
@@ -106,12 +106,12 @@ public class HealingTalkLetter : MonoBehaviour
         // Halts only this letter's move; other objects' tweens run on.
         iTween.Stop(gameObject);
 
-        Singleton<GameUI>.Instance.ShowTextBallon(textData.GetText(), textData.Type);
+        GameUI.Instance.ShowTextBallon(textData.GetText(), textData.Type);
         // Cleared on opening so the letter does not come back on the next launch.
         PlayerPrefs.SetInt(HealingLetterIDName, -1);
 
         Invoke("DisableObject", 2f);
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.HealingTalkLetter);
+        AudioManager.Instance.PlaySFX(SFX.HealingTalkLetter);
 
         
 

@@ -43,9 +43,9 @@ public class HeartCreator : MonoBehaviour
         // CreatedHeartList[i] is the number of live hearts at level i; restores them highest level
         // first, each at its own slot under HeartPositions, so there must be at least as many
         // slots as saved hearts.
-        for (int i = Singleton<DataController>.Instance.CreatedHeartList.Count - 1; i >= 0; i--)
+        for (int i = DataController.Instance.CreatedHeartList.Count - 1; i >= 0; i--)
         {
-            for (int index = 0; index < Singleton<DataController>.Instance.CreatedHeartList[i]; index++)
+            for (int index = 0; index < DataController.Instance.CreatedHeartList[i]; index++)
             {
                 // IsCreatedHeart skips the launch force and uses the slot position instead of
                 // CreatePosition.
@@ -53,7 +53,7 @@ public class HeartCreator : MonoBehaviour
                 count++;
             }
         }
-        Singleton<DataController>.Instance.OnUpgradeEvent += OnUpdateUpgrade;
+        DataController.Instance.OnUpgradeEvent += OnUpdateUpgrade;
         UpdateInfo();
     }
 
@@ -61,8 +61,8 @@ public class HeartCreator : MonoBehaviour
     {
         // The singleton may already be gone during teardown, so unsubscribe only if it still
         // exists.
-        if (Singleton<DataController>.Instance)
-            Singleton<DataController>.Instance.OnUpgradeEvent -= OnUpdateUpgrade;
+        if (DataController.Instance)
+            DataController.Instance.OnUpgradeEvent -= OnUpdateUpgrade;
     }
 
     public void OnCreateClick()
@@ -72,7 +72,7 @@ public class HeartCreator : MonoBehaviour
         if (!creating)
         {
             // No creation charges left: punch the charge bar as feedback and create nothing.
-            if (Singleton<DataController>.Instance.HeartAvailableCount <= 0)
+            if (DataController.Instance.HeartAvailableCount <= 0)
             {
                 iTween.PunchScale(this.HugHeartSlider.transform.parent.gameObject, Vector3.one * 0.5f, delay);
                 Invoke("OnEnableCreate", delay);
@@ -81,22 +81,22 @@ public class HeartCreator : MonoBehaviour
             {
                 // The field is full when the live heart total reaches the max evolution count
                 // power.
-                if (Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount) <= GetCreateHeartCount())
+                if (DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount) <= GetCreateHeartCount())
                 {
-                    Singleton<GameUI>.Instance.ShowToast(Singleton<TextDataManager>.Instance.GetText(OnNoMoreHeartSpace), 3.0f);
+                    GameUI.Instance.ShowToast(TextDataManager.Instance.GetText(OnNoMoreHeartSpace), 3.0f);
 
                     iTween.PunchScale(this.MaxHeartSlider.transform.parent.gameObject, Vector3.one * 0.5f, delay);
                     Invoke("OnEnableCreate", delay);
                     return;
                 }
                 creating = true;
-                bool IsUseRapid = Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_RapidCreation) > 0;
+                bool IsUseRapid = DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_RapidCreation) > 0;
                 if(IsUseRapid)
                 {
                     // Every Nth creation, N being the rapid-creation power, yields a level 1 heart
                     // and restarts the count; e.g. with power 3 the order runs 0, 1, then the
                     // third tap makes level 1 and resets to 0.
-                    if (RapidCreationOrder + 1 >= Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_RapidCreation))
+                    if (RapidCreationOrder + 1 >= DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_RapidCreation))
                     {
                         print("2단계 하트 창조!");
                         CreateWithDelay(0.5f, 1);
@@ -115,10 +115,10 @@ public class HeartCreator : MonoBehaviour
                 }
                 HeartCreateParticle.Play();
                 UpdateInfo();
-                Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.HeartCreateCount);
+                QuestManager.Instance.AddQuestProgress(QuestItems.HeartCreateCount);
                 // The list is saved now, before the delayed spawn, because CreateWithDelay has
                 // already counted the heart.
-                Singleton<DataController>.Instance.SaveHeartList();
+                DataController.Instance.SaveHeartList();
                 Invoke("OnEnableCreate", delay);
             }
         }
@@ -131,14 +131,14 @@ public class HeartCreator : MonoBehaviour
     {
         // Grows the list by one entry only, so level may be at most the current count; a larger
         // level would index past the end.
-        if (Singleton<DataController>.Instance.CreatedHeartList.Count <= level)
+        if (DataController.Instance.CreatedHeartList.Count <= level)
         {
-            Singleton<DataController>.Instance.CreatedHeartList.Add(0);
+            DataController.Instance.CreatedHeartList.Add(0);
         }
-        Singleton<DataController>.Instance.CreatedHeartList[level] += 1;
+        DataController.Instance.CreatedHeartList[level] += 1;
         // The charge count is never taken below zero.
-        if (Singleton<DataController>.Instance.HeartAvailableCount > 0)
-            Singleton<DataController>.Instance.HeartAvailableCount--;
+        if (DataController.Instance.HeartAvailableCount > 0)
+            DataController.Instance.HeartAvailableCount--;
 
         StartCoroutine(this.ieCreateWithDelay(delay, level));
     }
@@ -150,7 +150,7 @@ public class HeartCreator : MonoBehaviour
     public void CreateHeart(int level = 0, bool IsCreatedHeart = false, int position = -1)
     {
         // With an empty saved list, any requested level falls back to 0.
-        if (Singleton<DataController>.Instance.CreatedHeartList.Count == 0)
+        if (DataController.Instance.CreatedHeartList.Count == 0)
         {
             level = 0;
         }
@@ -173,7 +173,7 @@ public class HeartCreator : MonoBehaviour
         phi.OnUpgradeHeart = OnUpgradeHeart;
         phi.GetComponent<DragableObject>().currentCamera = CurrentCamera;
 
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.Create);
+        AudioManager.Instance.PlaySFX(SFX.Create);
 
         UpdateInfo();
     }
@@ -188,22 +188,22 @@ public class HeartCreator : MonoBehaviour
         {
             HeartEvolutionJump3FX.transform.position = position;
             HeartEvolutionJump3FX.Play();
-            Singleton<AudioManager>.Instance.PlaySFX(SFX.CombineSFX, 1.5f);
+            AudioManager.Instance.PlaySFX(SFX.CombineSFX, 1.5f);
         }
         else if (evoltionCount == 2)
         {
             HeartEvolutionJump2FX.transform.position = position;
             HeartEvolutionJump2FX.Play();
-            Singleton<AudioManager>.Instance.PlaySFX(SFX.CombineSFX, 1.2f);
+            AudioManager.Instance.PlaySFX(SFX.CombineSFX, 1.2f);
         }
         else
         {
             HeartUpgradeParticle.transform.position = position;
             HeartUpgradeParticle.Play();
-            Singleton<AudioManager>.Instance.PlaySFX(SFX.CombineSFX, 1.0f);
+            AudioManager.Instance.PlaySFX(SFX.CombineSFX, 1.0f);
         }
         // A merge changes heart data, so everything is saved right away.
-        Singleton<DataController>.Instance.SaveAll();
+        DataController.Instance.SaveAll();
         UpdateInfo();
     }
 
@@ -219,11 +219,11 @@ public class HeartCreator : MonoBehaviour
             return;
 
         // A zero power here divides by zero in float and gives NaN or infinity on the slider.
-        MaxHeartSlider.value = GetCreateHeartCount() / (float)Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount);
-        HugHeartSlider.value = Singleton<DataController>.Instance.HeartAvailableCount / (float)Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxCreateCount);
+        MaxHeartSlider.value = GetCreateHeartCount() / (float)DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount);
+        HugHeartSlider.value = DataController.Instance.HeartAvailableCount / (float)DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxCreateCount);
 
-        MaxHeartText.text = GetCreateHeartCount() + " / " + Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount);
-        HugHeartText.text = Singleton<DataController>.Instance.HeartAvailableCount + " / " + Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxCreateCount);
+        MaxHeartText.text = GetCreateHeartCount() + " / " + DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxEvolutionCount);
+        HugHeartText.text = DataController.Instance.HeartAvailableCount + " / " + DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_MaxCreateCount);
 
         listView.RefreshData();
     }
@@ -239,9 +239,9 @@ public class HeartCreator : MonoBehaviour
     int GetCreateHeartCount()
     {
         int count = 0;
-        for (int i = 0; i < Singleton<DataController>.Instance.CreatedHeartList.Count; i++)
+        for (int i = 0; i < DataController.Instance.CreatedHeartList.Count; i++)
         {
-            count += Singleton<DataController>.Instance.CreatedHeartList[i];
+            count += DataController.Instance.CreatedHeartList[i];
         }
         return count;
     }

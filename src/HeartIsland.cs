@@ -39,8 +39,8 @@ public class HeartIsland : MonoBehaviour
 
     public void InitializeIsland(HeartIslandHPGenerator generator)
     {
-        spriteRenderer.sprite = Singleton<SpriteData>.Instance.GetSprite(generator.data.SpriteName);
-        Overlay.sprite = Singleton<SpriteData>.Instance.GetSprite(OverlayName + generator.data.IslandID);
+        spriteRenderer.sprite = SpriteData.Instance.GetSprite(generator.data.SpriteName);
+        Overlay.sprite = SpriteData.Instance.GetSprite(OverlayName + generator.data.IslandID);
 
         ConnectedGenerator = generator;
         generator.OnHPGenerated += OnHPGenerate;
@@ -76,7 +76,7 @@ public class HeartIsland : MonoBehaviour
         if (Camera.main != null)
         {
             RaisingText rt = ObjectPool.current.GetObject(OnGetHPTextPrefab).GetComponent<RaisingText>();
-            rt.transform.SetParent(Singleton<GameUI>.Instance.LobbyBottomBar.transform, false);
+            rt.transform.SetParent(GameUI.Instance.LobbyBottomBar.transform, false);
 
             Vector3 pos = Camera.main.WorldToScreenPoint(this.transform.position + Vector3.up * 1.0f);
             rt.color = (Color)new Color32(255, 193, 132, 255);
@@ -90,9 +90,9 @@ public class HeartIsland : MonoBehaviour
         }
         CompleteIcon.gameObject.SetActive(false);
         OnHPGettingParticle.Play();
-        if (Singleton<AudioManager>.Instance)
+        if (AudioManager.Instance)
         {
-            Singleton<AudioManager>.Instance.PlaySFX(SFX.HeartIslandTouch);
+            AudioManager.Instance.PlaySFX(SFX.HeartIslandTouch);
         }
     }
 

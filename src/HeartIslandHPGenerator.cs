@@ -42,7 +42,7 @@ public class HeartIslandHPGenerator : MonoBehaviour
         // HP is kept as a string because PlayerPrefs has no double type.
         double.TryParse(PlayerPrefs.GetString(GeneratedHPName + data.IslandID, "0"), out GeneratedHPAmount);
 
-        UnlockLevelHP = Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, data.unlockLevel + Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.HeartIslandLevel, data.Level) - 1);
+        UnlockLevelHP = DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, data.unlockLevel + DataController.Instance.GetUpgradeLevel(UpgradeItemNames.HeartIslandLevel, data.Level) - 1);
         UnitInited = true;
         UpdateData();
     }
@@ -69,12 +69,12 @@ public class HeartIslandHPGenerator : MonoBehaviour
 
     public double GetEstimateProduction()
     {
-        return Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HeartIslandLevel, 0, data.unlockLevel, data.IslandID) * HPGenerateTime;
+        return DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HeartIslandLevel, 0, data.unlockLevel, data.IslandID) * HPGenerateTime;
     }
 
     public double GetEstimateProductionNextLevel()
     {
-        return Singleton<DataController>.Instance.GetNextIncreaseAmount(UpgradeItemNames.HeartIslandLevel, data.IslandID, data.unlockLevel) * HPGenerateTime;
+        return DataController.Instance.GetNextIncreaseAmount(UpgradeItemNames.HeartIslandLevel, data.IslandID, data.unlockLevel) * HPGenerateTime;
     }
 
     public double GetCurrentState()
@@ -101,7 +101,7 @@ public class HeartIslandHPGenerator : MonoBehaviour
         if (HPGenerated)
         {
             print("치유력 획득 : " + GeneratedHPAmount);
-            Singleton<DataController>.Instance.HealingPower += GeneratedHPAmount;
+            DataController.Instance.HealingPower += GeneratedHPAmount;
             hpGenenrated = false;
             GeneratedHPAmount = 0;
             PlayerPrefs.SetString(GeneratedHPName + data.IslandID, GeneratedHPAmount.ToString());

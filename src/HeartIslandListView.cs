@@ -28,9 +28,9 @@ public partial class HeartIslandListView : MonoBehaviour
         if (ListInited)
             return;
 
-        if (Singleton<HeartIslandDataManager>.Instance.IsDataInited)
+        if (HeartIslandDataManager.Instance.IsDataInited)
         {
-            for (int i = 0; i < Singleton<HeartIslandDataManager>.Instance.dataCount; i++)
+            for (int i = 0; i < HeartIslandDataManager.Instance.dataCount; i++)
             {
                 GameObject listItemObject = Instantiate(ListItemPrefab);
                 listItemObject.transform.SetParent(grid.transform);
@@ -38,12 +38,12 @@ public partial class HeartIslandListView : MonoBehaviour
                 HeartIslandListItem listItem = listItemObject.GetComponent<HeartIslandListItem>();
                 // Fetches the data again by ID i + 1; a gap in the IDs gives null data and fails
                 // on the next line.
-                listItem.SetData(Singleton<HeartIslandDataManager>.Instance.GetHeartIslandData(i + 1), true);
+                listItem.SetData(HeartIslandDataManager.Instance.GetHeartIslandData(i + 1), true);
 
                 listItem.transform.localScale = Vector3.one;
                 listItem.transform.localPosition = Vector3.zero;
 
-                listItem.IconImage.sprite = Singleton<SpriteData>.Instance.GetSprite(listItem.data.iconName);
+                listItem.IconImage.sprite = SpriteData.Instance.GetSprite(listItem.data.iconName);
                 listItem.upgradeButton.item = UpgradeItemNames.HeartIslandLevel;
                 listItem.upgradeButton.costType = AssetType.HealingPower;
                 listItem.upgradeButton.NeedPurchase = true;
@@ -61,7 +61,7 @@ public partial class HeartIslandListView : MonoBehaviour
                     listItem.upgradeButton.IsPurchased = true;
                     listItem.upgradeButton.SetLockState(false);
                 }
-                else if (listItem.data.Level - 1 < Singleton<DataController>.Instance.CreatedHeartList.Count - 1)
+                else if (listItem.data.Level - 1 < DataController.Instance.CreatedHeartList.Count - 1)
                 {
                     listItem.upgradeButton.IsPurchased = false;
                     listItem.upgradeButton.SetLockState(false);
@@ -84,7 +84,7 @@ public partial class HeartIslandListView : MonoBehaviour
     /// </summary>
     public void OnHeartIslandPurchased(int id)
     {
-        Singleton<HPGenerator>.Instance.AddHIGenerator(id);
+        HPGenerator.Instance.AddHIGenerator(id);
         hiManager.GenerateHeartIsland(id, true);
     }
 
@@ -122,7 +122,7 @@ public partial class HeartIslandListView : MonoBehaviour
                 listItem.upgradeButton.IsPurchased = true;
                 listItem.upgradeButton.SetLockState(false);
             }
-            else if (listItem.data.Level < Singleton<DataController>.Instance.CreatedHeartList.Count)
+            else if (listItem.data.Level < DataController.Instance.CreatedHeartList.Count)
             {
                 listItem.upgradeButton.IsPurchased = false;
                 listItem.upgradeButton.SetLockState(false);

@@ -13,7 +13,7 @@ public class HeartIslandManager : Singleton<HeartIslandManager>
     protected override void Start()
     {
         base.Start();
-        foreach (KeyValuePair<int, HeartIslandHPGenerator> hiGenerator in Singleton<HPGenerator>.Instance.hiGenerators)
+        foreach (KeyValuePair<int, HeartIslandHPGenerator> hiGenerator in HPGenerator.Instance.hiGenerators)
         {
             GenerateHeartIsland(hiGenerator.Value.data.IslandID, false);
             hiGenerator.Value.StartProduction();
@@ -22,7 +22,7 @@ public class HeartIslandManager : Singleton<HeartIslandManager>
 
     public void GenerateHeartIsland(int _id, bool StartImmediate = false)
     {
-        HeartIslandHPGenerator generator = Singleton<HPGenerator>.Instance.GetHIGenerator(_id);
+        HeartIslandHPGenerator generator = HPGenerator.Instance.GetHIGenerator(_id);
         if (generator == null)
             return;
         HeartIsland hi = Instantiate(HeartIslandPrefab);

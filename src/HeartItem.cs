@@ -29,7 +29,7 @@ public class HeartItem : MonoBehaviour
     {
         // Unlocked once the heart list holds at least level entries; the button stays interactable
         // in both states.
-        if (Singleton<DataController>.Instance.CreatedHeartList.Count >= level)
+        if (DataController.Instance.CreatedHeartList.Count >= level)
         {
             UnlockButton.interactable = true;
             Locked = false;

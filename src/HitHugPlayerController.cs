@@ -63,9 +63,9 @@ public class HitHugPlayerController : MonoBehaviour {
         bestScore = PlayerPrefs.GetInt(BestRecordName, 0);
         SpecialComboRemainCount = PlayerPrefs.GetInt(SpecialComboRemain, 0);
 
-        if (Singleton<DataController>.Instance)
+        if (DataController.Instance)
         {
-            CurrentHugPower = Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel);
+            CurrentHugPower = DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel);
 
         }
         else
@@ -81,12 +81,12 @@ public class HitHugPlayerController : MonoBehaviour {
 
         anim.speed = 1.5f;
 
-        if (Singleton<DataController>.Instance)
-            Singleton<DataController>.Instance.OnUpgradeEvent = null;
+        if (DataController.Instance)
+            DataController.Instance.OnUpgradeEvent = null;
         
-        Singleton<AudioManager>.Instance.PlayBGM(BGM.MiniGame);
-        if (Singleton<DataController>.Instance)
-            Singleton<DataController>.Instance.MiniGamePlay(1);
+        AudioManager.Instance.PlayBGM(BGM.MiniGame);
+        if (DataController.Instance)
+            DataController.Instance.MiniGamePlay(1);
     }
 
     private void Update()
@@ -125,8 +125,8 @@ public class HitHugPlayerController : MonoBehaviour {
 
         anim.speed = 0;
 
-        Singleton<AudioManager>.Instance.StopBGM();
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.HugFail);
+        AudioManager.Instance.StopBGM();
+        AudioManager.Instance.PlaySFX(SFX.HugFail);
 
         iTween.ShakePosition(gameObject, Vector3.right * 0.2f, 0.3f);
 
@@ -253,7 +253,7 @@ public class HitHugPlayerController : MonoBehaviour {
             SpecialComboRemainCount++;
             if (SpecialComboRemainCount == FeverStart)
             {
-                Singleton<AudioManager>.Instance.PlaySFX(SFX.UseSkill);
+                AudioManager.Instance.PlaySFX(SFX.UseSkill);
                 SpecialComboRemainCount = 0;
                 blockManager.SetAllBlockToSpecial(30);
                 FeverText.gameObject.SetActive(true);
@@ -262,7 +262,7 @@ public class HitHugPlayerController : MonoBehaviour {
             }
             PlayerPrefs.SetInt(SpecialComboRemain, SpecialComboRemainCount);
 
-            Singleton<AudioManager>.Instance.PlaySFX(SFX.MiniGameHug);
+            AudioManager.Instance.PlaySFX(SFX.MiniGameHug);
             AddScore();
             Heal();
             blockManager.Next();

@@ -152,43 +152,43 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
     {
             case productId1:
             {
-                Singleton<DataController>.Instance.Gem += 200;
+                DataController.Instance.Gem += 200;
                 break;
             }
 
             case productId2:
             {
-                Singleton<DataController>.Instance.Gem += 500;
+                DataController.Instance.Gem += 500;
                 break;
             }
 
             case productId3:
             {
-                Singleton<DataController>.Instance.Gem += 1500;
+                DataController.Instance.Gem += 1500;
                 break;
             }
 
             case productId4:
             {
-                Singleton<DataController>.Instance.Gem += 3500;
+                DataController.Instance.Gem += 3500;
                 break;
             }
 
             case productId5:
             {
-                Singleton<DataController>.Instance.Gem += 8000;
+                DataController.Instance.Gem += 8000;
                 break;
             }
 
             case productId6:
             {
-                Singleton<DataController>.Instance.Gem += 24000;
+                DataController.Instance.Gem += 24000;
                 break;
             }
 
             case productId7:
             {
-                Singleton<DataController>.Instance.Gem += 50000;
+                DataController.Instance.Gem += 50000;
                 break;
             }
         }

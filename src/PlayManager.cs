@@ -68,7 +68,7 @@ public class PlayManager : Singleton<PlayManager>
     {
         base.Start();
 
-        if(Singleton<DataController>.Instance.IsTestMode)
+        if(DataController.Instance.IsTestMode)
         {
             TestModeUI.gameObject.SetActive(true);
         }
@@ -81,23 +81,23 @@ public class PlayManager : Singleton<PlayManager>
         // Called once directly to set the auto-create heart state before subscribing to later
         // changes; without an argument the default item changes nothing.
         OnUpgradeEvent();
-        Singleton<DataController>.Instance.OnUpgradeEvent += OnUpgradeEvent;
-        Singleton<HPGenerator>.Instance.PauseGenerateHPPerSec = false;
-        if (Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) >= 1)
+        DataController.Instance.OnUpgradeEvent += OnUpgradeEvent;
+        HPGenerator.Instance.PauseGenerateHPPerSec = false;
+        if (DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) >= 1)
         {
-            if (!Singleton<HPGenerator>.Instance.UseGenerateHeart)
+            if (!HPGenerator.Instance.UseGenerateHeart)
             {
-                Singleton<HPGenerator>.Instance.UseGenerateHeart = true;
-                Singleton<HPGenerator>.Instance.StartGenerateHeart();
+                HPGenerator.Instance.UseGenerateHeart = true;
+                HPGenerator.Instance.StartGenerateHeart();
             }
         }
 
         // The intro cinematic runs only on the first entry in a session; later entries fade in and
         // hand over control after half a second.
-        if(!Singleton<DataController>.Instance.GameStarted)
+        if(!DataController.Instance.GameStarted)
         {
-            Singleton<DataController>.Instance.GameStarted = true;
-            Singleton<AudioManager>.Instance.UseSnapShot(AudioSnapShots.Normal, 3f);
+            DataController.Instance.GameStarted = true;
+            AudioManager.Instance.UseSnapShot(AudioSnapShots.Normal, 3f);
             cinematics.Play();
         }
         else
@@ -106,9 +106,9 @@ public class PlayManager : Singleton<PlayManager>
             Invoke("ReadyToPlay", 0.5f);
         }
 
-        if(!Singleton<AudioManager>.Instance.IsCurrentPlayingBGM(BGM.MainTheme))
+        if(!AudioManager.Instance.IsCurrentPlayingBGM(BGM.MainTheme))
         {
-            Singleton<AudioManager>.Instance.PlayBGM(BGM.MainTheme, false, true);
+            AudioManager.Instance.PlayBGM(BGM.MainTheme, false, true);
         }
     }
 
@@ -117,9 +117,9 @@ public class PlayManager : Singleton<PlayManager>
     /// </summary>
     private void OnDestroy()
     {
-        if (Singleton<DataController>.Instance)
+        if (DataController.Instance)
         {
-            Singleton<DataController>.Instance.OnUpgradeEvent -= OnUpgradeEvent;
+            DataController.Instance.OnUpgradeEvent -= OnUpgradeEvent;
         }
     }
 
@@ -128,7 +128,7 @@ public class PlayManager : Singleton<PlayManager>
         panAndZoom.enabled = true;
         camBound.enabled = true;
         playState = PlayState.Playing;
-        Singleton<GameUI>.Instance.ShowMainMenu();
+        GameUI.Instance.ShowMainMenu();
         if (DataController.GetIsFirstStart())
         {
             // Time is frozen while the first-run tutorial is shown, so it must restore timeScale
@@ -143,28 +143,28 @@ public class PlayManager : Singleton<PlayManager>
     }
     void OnTutorialEnd()
     {
-        Singleton<GameUI>.Instance.noticeDialog.SetupDialog(Singleton<TextDataManager>.Instance.GetText("UI_TITLE_FIRST_START_GIFT")
-            , Singleton<TextDataManager>.Instance.GetText("UI_TEXT_FIRST_START_GIFT")
+        GameUI.Instance.noticeDialog.SetupDialog(TextDataManager.Instance.GetText("UI_TITLE_FIRST_START_GIFT")
+            , TextDataManager.Instance.GetText("UI_TEXT_FIRST_START_GIFT")
             , string.Empty, string.Empty);
-        Singleton<GameUI>.Instance.noticeDialog.Show(FirstStartGift);
+        GameUI.Instance.noticeDialog.Show(FirstStartGift);
     }
     void FirstStartGift()
     {
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.GetGem);
+        AudioManager.Instance.PlaySFX(SFX.GetGem);
         // Paid when the notice dialog is closed after the tutorial.
-        Singleton<DataController>.Instance.Gem += 50;
+        DataController.Instance.Gem += 50;
     }
 
     public void OnUpgradeEvent(UpgradeItemNames item = UpgradeItemNames.Max)
     {
         if(item == UpgradeItemNames.Heart_AutoCreate)
         {
-            if (Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) >= 1)
+            if (DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) >= 1)
             {
-                if (!Singleton<HPGenerator>.Instance.UseGenerateHeart)
+                if (!HPGenerator.Instance.UseGenerateHeart)
                 {
-                    Singleton<HPGenerator>.Instance.UseGenerateHeart = true;
-                    Singleton<HPGenerator>.Instance.StartGenerateHeart();
+                    HPGenerator.Instance.UseGenerateHeart = true;
+                    HPGenerator.Instance.StartGenerateHeart();
                 }
             }
         }

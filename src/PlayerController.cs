@@ -47,12 +47,12 @@ public class PlayerController : MonoBehaviour
         dragHandler.OnObjectFolded += OnHeartMonHug;
         dragHandler.OnDragEnd += OnDragEnd;
         dragHandler.RequestPanDisable += OnRequestPanDisable;
-        Singleton<PlayManager>.Instance.RegistScreenLocker(this.gameObject);
+        PlayManager.Instance.RegistScreenLocker(this.gameObject);
     }
 
     void OnRequestPanDisable()
     {
-        Singleton<PlayManager>.Instance.ScreenLock(true, this.gameObject);
+        PlayManager.Instance.ScreenLock(true, this.gameObject);
     }
 
     void ChangeState(HugMonState _state)
@@ -100,7 +100,7 @@ public class PlayerController : MonoBehaviour
 
     void OnPlayerClick()
     {
-        Singleton<PlayManager>.Instance.ScreenLock(true, this.gameObject);
+        PlayManager.Instance.ScreenLock(true, this.gameObject);
         if (moveWithScreen)
         {
             ProCamera2D cameraController = Camera.main.GetComponent<ProCamera2D>();
@@ -159,7 +159,7 @@ public class PlayerController : MonoBehaviour
 
         monster.Hugging();
 
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.Hug, 1.0f);
+        AudioManager.Instance.PlaySFX(SFX.Hug, 1.0f);
 
         // The hug point and child sprites are mirrored by the sign of their local x, so repeated
         // hugs from the same side never keep flipping them.
@@ -196,26 +196,26 @@ public class PlayerController : MonoBehaviour
         primeHeart.AddHeart(monster.heart);
         if (monster.heart != HeartState.Gem)
         {
-            Singleton<HPGenerator>.Instance.GenerateHP(HPGenerateType.Hug);
+            HPGenerator.Instance.GenerateHP(HPGenerateType.Hug);
             // Reward text needs a main camera to map the world position to screen space; without
             // one the reward is still granted and only the text is skipped.
             if (Camera.main != null) // for test
             {
                 RaisingText text = ObjectPool.current.GetObject(HPTextPrefab).GetComponent<RaisingText>();
-                text.transform.SetParent(Singleton<GameUI>.Instance.LobbyBottomBar.transform, false);
+                text.transform.SetParent(GameUI.Instance.LobbyBottomBar.transform, false);
                 Vector3 Pos = Camera.main.WorldToScreenPoint(this.transform.position);
                 if (SameDirHugging)
                 {
                     text.color = GetSameDirectionHeartTextColor;
                     text.Play("+" + BigNumber.NumberFormat(
-                        Singleton<DataController>.Instance.GetUpgradeItemPower(
+                        DataController.Instance.GetUpgradeItemPower(
                     UpgradeItemNames.HugPowerLevel), 0), 20f, Pos, Direction.Top, 20f, OnTextEnd);
                 }
                 else
                 {
                     text.color = GetHPColor;
                     text.Play("+" + BigNumber.NumberFormat(
-                        Singleton<DataController>.Instance.GetUpgradeItemPower(
+                        DataController.Instance.GetUpgradeItemPower(
                     UpgradeItemNames.HugPowerLevel), 0), 20f, Pos, Direction.Top, 20f, OnTextEnd);
                 }
             }
@@ -225,7 +225,7 @@ public class PlayerController : MonoBehaviour
             if (Camera.main != null) // for test
             {
                 RaisingText text = ObjectPool.current.GetObject(GemTextPrefab).GetComponent<RaisingText>();
-                text.transform.SetParent(Singleton<GameUI>.Instance.LobbyBottomBar.transform, false);
+                text.transform.SetParent(GameUI.Instance.LobbyBottomBar.transform, false);
                 Vector3 Pos = Camera.main.WorldToScreenPoint(this.transform.position);
                 text.Play("<color=lightblue>+" + primeHeart.GemHeartMonRewardAmount + "</color>", 20f, Pos, Direction.Top, 20f, OnTextEnd);
             }
@@ -234,8 +234,8 @@ public class PlayerController : MonoBehaviour
         primeHeart.SaveHugMonHeartState();
         primeHeart.SaveHeartMonList();
 
-        Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.Hug200Count);
-        Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.Hug500Count);
+        QuestManager.Instance.AddQuestProgress(QuestItems.Hug200Count);
+        QuestManager.Instance.AddQuestProgress(QuestItems.Hug500Count);
 
         // Dragging is blocked for FoldRigidityDuration after a hug so the same drag cannot
         // immediately fold onto another monster. Auto-hug blocks it until the loop ends.
@@ -312,7 +312,7 @@ public class PlayerController : MonoBehaviour
 
     void AfterDragEnd()
     {
-        Singleton<PlayManager>.Instance.ScreenLock(false, this.gameObject);
+        PlayManager.Instance.ScreenLock(false, this.gameObject);
     }
 
     public void StartAutoHug()

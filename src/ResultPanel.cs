@@ -59,23 +59,23 @@ public class ResultPanel : MonoBehaviour
     public void OnGameOver(int score)
     {
         gameObject.SetActive(true);
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.MiniGameOver, 1.0f);
+        AudioManager.Instance.PlaySFX(SFX.MiniGameOver, 1.0f);
         var rewardCount = 0.0;
         // Refresh Retry before paying, so the button reflects the count as soon as the panel
         // opens.
         CheckMiniGamePlayCount();
         if (RewardType == AssetType.HealingPower)
         {
-            rewardCount = Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) * score;
-            Singleton<DataController>.Instance.HealingPower += rewardCount;
+            rewardCount = DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) * score;
+            DataController.Instance.HealingPower += rewardCount;
         }
         else
         {
             // Integer division: a score of 14 pays 2 gems, and any score under 5 pays nothing.
             rewardCount = score / 5;
-            Singleton<DataController>.Instance.Gem += (int)rewardCount;
+            DataController.Instance.Gem += (int)rewardCount;
         }
-        RewardText.text = Singleton<TextDataManager>.Instance.GetText(new TranslateTextData("UI_TEXT_GAME_RESULT_REWARD", BigNumber.NumberFormat(rewardCount)));
+        RewardText.text = TextDataManager.Instance.GetText(new TranslateTextData("UI_TEXT_GAME_RESULT_REWARD", BigNumber.NumberFormat(rewardCount)));
     }
 
     public void ReturnToMain()

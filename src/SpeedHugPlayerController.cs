@@ -67,10 +67,10 @@ public class SpeedHugPlayerController : MonoBehaviour
         GemCount = 0;
         GemSliderText.text = GemCreateComboCount.ToString() + " / " + GemCreateRequireAmount;
         GemCountText.text = GemCount.ToString();
-        Singleton<DataController>.Instance.OnUpgradeEvent = null;
-        Singleton<AudioManager>.Instance.PlayBGM(BGM.MiniGame, false, true);
+        DataController.Instance.OnUpgradeEvent = null;
+        AudioManager.Instance.PlayBGM(BGM.MiniGame, false, true);
         // Argument 2 is passed as it stands to DataController.
-        Singleton<DataController>.Instance.MiniGamePlay(2);
+        DataController.Instance.MiniGamePlay(2);
     }
 
     // Update is called once per frame
@@ -105,8 +105,8 @@ public class SpeedHugPlayerController : MonoBehaviour
         PlayerPrefs.SetInt(BestRecordName, bestScore);
 
         anim.speed = 0;
-        Singleton<AudioManager>.Instance.StopBGM();
-        Singleton<AudioManager>.Instance.PlaySFX(SFX.HugFail, 1f);
+        AudioManager.Instance.StopBGM();
+        AudioManager.Instance.PlaySFX(SFX.HugFail, 1f);
         iTween.ShakePosition(gameObject, Vector3.right * 0.2f, 0.3f);
         // Delay lets the shake and fail sound play before the result panel opens.
         Invoke("ShowGameOver", 1.5f);
@@ -145,7 +145,7 @@ public class SpeedHugPlayerController : MonoBehaviour
             {
                 GemCount++;
                 GemCreateComboCount = 0;
-                Singleton<AudioManager>.Instance.PlaySFX(SFX.GetGem, 1f);
+                AudioManager.Instance.PlaySFX(SFX.GetGem, 1f);
             }
             gemSlider.value = (float)GemCreateComboCount / (float)GemCreateRequireAmount;
             GemSliderText.text = GemCreateComboCount.ToString() + " / " + GemCreateRequireAmount;
@@ -257,7 +257,7 @@ public class SpeedHugPlayerController : MonoBehaviour
                 nearMon.transform.position = HugPosition.position;
                 HugEffect[IsLeft ? 0 : 1].transform.position = nearMon.transform.position;
                 HugEffect[IsLeft ? 0 : 1].Play();
-                Singleton<AudioManager>.Instance.PlaySFX(SFX.MiniGameHug, 1f);
+                AudioManager.Instance.PlaySFX(SFX.MiniGameHug, 1f);
 
                 // The previous dead creature is removed at once, so only one hugged creature shows
                 // at a time.

@@ -52,8 +52,8 @@ public class UnityADSManager : Singleton<UnityADSManager>
         // Only an ad watched to its end counts: it grants quest progress and reports true.
         if (result == ShowResult.Finished)
         {
-            if (Singleton<QuestManager>.Instance)
-                Singleton<QuestManager>.Instance.AddQuestProgress(QuestItems.AdWatchCount);
+            if (QuestManager.Instance)
+                QuestManager.Instance.AddQuestProgress(QuestItems.AdWatchCount);
             completed = true;
         }
         else

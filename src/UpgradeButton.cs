@@ -94,7 +94,7 @@ public class UpgradeButton : MonoBehaviour
         // this.
         costSpriteHP.enabled = costType == AssetType.HealingPower;
         costSpriteDiamond.enabled = costType == AssetType.Gem;
-        levelUpText = Singleton<TextDataManager>.Instance.GetText("UI_TEXT_LEVEL_UP");
+        levelUpText = TextDataManager.Instance.GetText("UI_TEXT_LEVEL_UP");
         UpdateState();
     }
     #endregion
@@ -131,18 +131,18 @@ public class UpgradeButton : MonoBehaviour
             bool success = false;
             if (costType == AssetType.HealingPower)
             {
-                if (Singleton<DataController>.Instance.HealingPower >= UpgradeCost)
+                if (DataController.Instance.HealingPower >= UpgradeCost)
                 {
-                    Singleton<DataController>.Instance.HealingPower -= UpgradeCost;
+                    DataController.Instance.HealingPower -= UpgradeCost;
                     success = true;
                 }
             }
             else if (costType == AssetType.Gem)
             {
-                if (Singleton<DataController>.Instance.Gem >= UpgradeCost)
+                if (DataController.Instance.Gem >= UpgradeCost)
                 {
                     // The cost is truncated to an int for gems, so a cost of 10.7 takes 10 gems.
-                    Singleton<DataController>.Instance.Gem -= (int)UpgradeCost;
+                    DataController.Instance.Gem -= (int)UpgradeCost;
                     success = true;
                 }
             }
@@ -160,15 +160,15 @@ public class UpgradeButton : MonoBehaviour
                 level += 1;
                 if (ObjectID >= 0)
                 {
-                    Singleton<DataController>.Instance.UpgradeLevel(item, level, ObjectID);
+                    DataController.Instance.UpgradeLevel(item, level, ObjectID);
                 }
                 else
                 {
-                    Singleton<DataController>.Instance.UpgradeLevel(item, level);
+                    DataController.Instance.UpgradeLevel(item, level);
                 }
                 UpdateState();
-                Singleton<DataController>.Instance.SaveAll();
-                Singleton<AudioManager>.Instance.PlaySFX(SFX.OnUpgrade, 1.0f);
+                DataController.Instance.SaveAll();
+                AudioManager.Instance.PlaySFX(SFX.OnUpgrade, 1.0f);
             }
             else
             {
@@ -178,11 +178,11 @@ public class UpgradeButton : MonoBehaviour
                 }
                 if (costType == AssetType.HealingPower)
                 {
-                    Singleton<GameUI>.Instance.ShowToast(Singleton<TextDataManager>.Instance.GetText("UI_TEXT_NOT_ENOUGH_HP"), 3f);
+                    GameUI.Instance.ShowToast(TextDataManager.Instance.GetText("UI_TEXT_NOT_ENOUGH_HP"), 3f);
                 }
                 else
                 {
-                    Singleton<GameUI>.Instance.ShowToast(Singleton<TextDataManager>.Instance.GetText("UI_TEXT_NOT_ENOUGH_GEM"), 3f);
+                    GameUI.Instance.ShowToast(TextDataManager.Instance.GetText("UI_TEXT_NOT_ENOUGH_GEM"), 3f);
                 }
             }
         }
@@ -192,14 +192,14 @@ public class UpgradeButton : MonoBehaviour
 
     public void UpdateState()
     {
-        Power = Singleton<DataController>.Instance.GetUpgradeItemPower(item);
+        Power = DataController.Instance.GetUpgradeItemPower(item);
         if (ObjectID >= 0)
         {
-            level = Singleton<DataController>.Instance.GetUpgradeLevel(item, ObjectID);
+            level = DataController.Instance.GetUpgradeLevel(item, ObjectID);
         }
         else
         {
-            level = Singleton<DataController>.Instance.GetUpgradeLevel(item);
+            level = DataController.Instance.GetUpgradeLevel(item);
         }
         UpdateUI();
     }
@@ -223,10 +223,10 @@ public class UpgradeButton : MonoBehaviour
             return;
         }
 
-        UpgradeCost = Singleton<DataController>.Instance.GetUpgradeCost(item, ObjectID, DefaultValue);
+        UpgradeCost = DataController.Instance.GetUpgradeCost(item, ObjectID, DefaultValue);
         if (UseNextIncreaseAmount)
         {
-            NextIncreaseAmount = Singleton<DataController>.Instance.GetNextIncreaseAmount(item, ObjectID, DefaultValue);
+            NextIncreaseAmount = DataController.Instance.GetNextIncreaseAmount(item, ObjectID, DefaultValue);
         }
 
         #region 초기화 대기중
@@ -243,7 +243,7 @@ public class UpgradeButton : MonoBehaviour
             if (!Locked)
             {
                 ButtonText.gameObject.SetActive(true);
-                ButtonText.text = Singleton<TextDataManager>.Instance.GetText("UI_TEXT_READY_TO_USE");
+                ButtonText.text = TextDataManager.Instance.GetText("UI_TEXT_READY_TO_USE");
             }
             #endregion
         }
@@ -303,7 +303,7 @@ public class UpgradeButton : MonoBehaviour
                 lockIcon.gameObject.SetActive(false);
             }
             UnlockConditionText.gameObject.SetActive(true);
-            UnlockConditionText.text = Singleton<TextDataManager>.Instance.GetText(new TranslateTextData("UI_LOCKED_BY_HUGLEVEL", new[] { level.ToString() }));
+            UnlockConditionText.text = TextDataManager.Instance.GetText(new TranslateTextData("UI_LOCKED_BY_HUGLEVEL", new[] { level.ToString() }));
             ButtonText.gameObject.SetActive(false);
             costSpriteHP.gameObject.SetActive(false);
             costSpriteDiamond.gameObject.SetActive(false);
@@ -363,7 +363,7 @@ public class UpgradeButton : MonoBehaviour
 
 
                     NextIncreaseAmountText.gameObject.SetActive(false);
-                    UnlockConditionText.text = Singleton<TextDataManager>.Instance.GetText(NeedPurchaseStringID);
+                    UnlockConditionText.text = TextDataManager.Instance.GetText(NeedPurchaseStringID);
                     costSpriteHP.gameObject.SetActive(false);
                     costSpriteDiamond.gameObject.SetActive(false);
                     UpgradeCostText.gameObject.SetActive(false);
@@ -388,7 +388,7 @@ public class UpgradeButton : MonoBehaviour
                     lockIcon.gameObject.SetActive(false);
                 }
                 UnlockConditionText.gameObject.SetActive(true);
-                UnlockConditionText.text = Singleton<TextDataManager>.Instance.GetText(LockedStringID);
+                UnlockConditionText.text = TextDataManager.Instance.GetText(LockedStringID);
             }
         }
         else
@@ -397,7 +397,7 @@ public class UpgradeButton : MonoBehaviour
             // text.
             lockIcon.gameObject.SetActive(UseButtonLockIcon ? isLocked : false);
             UnlockConditionText.gameObject.SetActive(isLocked);
-            UnlockConditionText.text = Singleton<TextDataManager>.Instance.GetText(LockedStringID);
+            UnlockConditionText.text = TextDataManager.Instance.GetText(LockedStringID);
 
             thisButton.interactable = !isLocked;
             ButtonText.gameObject.SetActive(false);

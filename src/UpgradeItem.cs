@@ -61,18 +61,18 @@ public class UpgradeItem : MonoBehaviour
         // per instance.
         if (IsInit) return;
         upgradeButton.OnUpdateUpgrade += OnUpdateUpgrade;
-        Singleton<DataController>.Instance.OnUpgradeEvent += OnUpdateUpgrade;
-        LevelText = Singleton<TextDataManager>.Instance.GetText("UI_LEVEL");
+        DataController.Instance.OnUpgradeEvent += OnUpdateUpgrade;
+        LevelText = TextDataManager.Instance.GetText("UI_LEVEL");
         upgradeButton.SetLockState(IsLock);
 
         if (upgradeButton.item == UpgradeItemNames.Heart_AutoCreate)
         {
-            Singleton<HPGenerator>.Instance.OnHeartCreating.AddListener(GetComponent<ListItemProgressBar>().OnProgressing);
+            HPGenerator.Instance.OnHeartCreating.AddListener(GetComponent<ListItemProgressBar>().OnProgressing);
         }
 
         if (!UseTranslatedData)
         {
-            TitleText.text = Singleton<TextDataManager>.Instance.GetText(data.ItemTitle);
+            TitleText.text = TextDataManager.Instance.GetText(data.ItemTitle);
         }
         IsInit = true;
     }
@@ -80,17 +80,17 @@ public class UpgradeItem : MonoBehaviour
 
     void OnDestroy()
     {
-        if (IsInit && upgradeButton.item == UpgradeItemNames.Heart_AutoCreate && Singleton<HPGenerator>.Instance != null)
+        if (IsInit && upgradeButton.item == UpgradeItemNames.Heart_AutoCreate && HPGenerator.Instance != null)
         {
-            Singleton<HPGenerator>.Instance.OnHeartCreating.RemoveListener(GetComponent<ListItemProgressBar>().OnProgressing);
+            HPGenerator.Instance.OnHeartCreating.RemoveListener(GetComponent<ListItemProgressBar>().OnProgressing);
         }
         upgradeButton.OnUpdateUpgrade -= OnUpdateUpgrade;
         upgradeButton = null;
         // Singleton.Instance can be null during teardown, once DataController is destroyed and no
         // other instance is found.
-        if (Singleton<DataController>.Instance != null)
+        if (DataController.Instance != null)
         {
-            Singleton<DataController>.Instance.OnUpgradeEvent -= OnUpdateUpgrade;
+            DataController.Instance.OnUpgradeEvent -= OnUpdateUpgrade;
         }
 
     }
@@ -109,7 +109,7 @@ public class UpgradeItem : MonoBehaviour
                 {
                     if (type == UpgradeItemType.SkillUpgrade)
                     {
-                        SkillData sdata = Singleton<SkillDataManager>.Instance.GetSkillData(upgradeButton.item);
+                        SkillData sdata = SkillDataManager.Instance.GetSkillData(upgradeButton.item);
 
                         // Skill data is indexed from 0 while levels start at 1, so level 3 reads
                         // data[2]. That is why this runs only when level > 0.
@@ -123,7 +123,7 @@ public class UpgradeItem : MonoBehaviour
                         {
                             // Parameter 1 of the tap-hug text is the current HugPowerLevel power
                             // divided by 10. The template must have at least two parameters.
-                            parm[1] = BigNumber.NumberFormat(Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) / 10);
+                            parm[1] = BigNumber.NumberFormat(DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) / 10);
                         }
 
                         if (sdata.skillItemID == UpgradeItemNames.IncreaseSpecialHeartMonChance)
@@ -134,31 +134,31 @@ public class UpgradeItem : MonoBehaviour
 
 
 
-                        translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), parm);
+                        translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), parm);
                     }
                     else if (upgradeButton.item == UpgradeItemNames.IncreaseSpecialHeartMonChance)
                     {
-                        translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), new[] { (Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.IncreaseSpecialHeartMonChance) * 100).ToString("N" + ShowCurrentValueDot) });
+                        translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), new[] { (DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.IncreaseSpecialHeartMonChance) * 100).ToString("N" + ShowCurrentValueDot) });
 
                     }
                     else
                     {
-                        translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), new[] { upgradeButton.Power.ToString("N" + ShowCurrentValueDot) });
+                        translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), new[] { upgradeButton.Power.ToString("N" + ShowCurrentValueDot) });
                     }
                 }
                 else
                 {
-                    translatedExplainText = Singleton<TextDataManager>.Instance.GetText(data.Explain);
+                    translatedExplainText = TextDataManager.Instance.GetText(data.Explain);
                 }
             }
             else
             {
-                translatedExplainText = Singleton<TextDataManager>.Instance.GetText(ItemExplainBeforePurchase);
+                translatedExplainText = TextDataManager.Instance.GetText(ItemExplainBeforePurchase);
             }
 
 
-            data.TranslateTitle = Singleton<TextDataManager>.Instance.GetText(data.ItemTitle);
-            data.UnitName = Singleton<TextDataManager>.Instance.GetText(data.UnitName);
+            data.TranslateTitle = TextDataManager.Instance.GetText(data.ItemTitle);
+            data.UnitName = TextDataManager.Instance.GetText(data.UnitName);
             dataSettingDone = true;
         }
         else
@@ -167,7 +167,7 @@ public class UpgradeItem : MonoBehaviour
             {
                 if (type == UpgradeItemType.SkillUpgrade)
                 {
-                    SkillData sdata = Singleton<SkillDataManager>.Instance.GetSkillData(upgradeButton.item);
+                    SkillData sdata = SkillDataManager.Instance.GetSkillData(upgradeButton.item);
 
                     string[] parm = new string[sdata.data[upgradeButton.level - 1].Parameters.Length];
                     for (int i = 0; i < parm.Length; i++)
@@ -177,7 +177,7 @@ public class UpgradeItem : MonoBehaviour
 
                     if (sdata.skillItemID == UpgradeItemNames.Skill_TabHug)
                     {
-                        parm[1] = BigNumber.NumberFormat(Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) / 10);
+                        parm[1] = BigNumber.NumberFormat(DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel) / 10);
                     }
 
                     if (sdata.skillItemID == UpgradeItemNames.IncreaseSpecialHeartMonChance)
@@ -185,23 +185,23 @@ public class UpgradeItem : MonoBehaviour
                         parm[0] = (sdata.data[upgradeButton.level - 1].Parameters[0] * 100f).ToString("N1");
                     }
 
-                    translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), parm);
+                    translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), parm);
 
 
                 }
                 else if (upgradeButton.item == UpgradeItemNames.IncreaseSpecialHeartMonChance)
                 {
-                    translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), new[] { (Singleton<DataController>.Instance.GetUpgradeItemPower(UpgradeItemNames.IncreaseSpecialHeartMonChance) * 100).ToString("N" + ShowCurrentValueDot) });
+                    translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), new[] { (DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.IncreaseSpecialHeartMonChance) * 100).ToString("N" + ShowCurrentValueDot) });
 
                 }
                 else
                 {
-                    translatedExplainText = TranslateTextData.ReplaceParam(Singleton<TextDataManager>.Instance.GetText(data.Explain), new[] { upgradeButton.Power.ToString("N" + ShowCurrentValueDot) });
+                    translatedExplainText = TranslateTextData.ReplaceParam(TextDataManager.Instance.GetText(data.Explain), new[] { upgradeButton.Power.ToString("N" + ShowCurrentValueDot) });
                 }
             }
             else
             {
-                translatedExplainText = Singleton<TextDataManager>.Instance.GetText(ItemExplainBeforePurchase);
+                translatedExplainText = TextDataManager.Instance.GetText(ItemExplainBeforePurchase);
             }
 
         }
@@ -231,7 +231,7 @@ public class UpgradeItem : MonoBehaviour
         if (UnlockHugLevels.Length > 0 && upgradeButton.level >= 0 && upgradeButton.MaxUpgradeLevel > upgradeButton.level)
         {
             int hugLevel = UnlockHugLevels[upgradeButton.level];
-            int curHugLevel = Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.HugPowerLevel);
+            int curHugLevel = DataController.Instance.GetUpgradeLevel(UpgradeItemNames.HugPowerLevel);
             if (curHugLevel >= hugLevel)
             {
                 upgradeButton.SetLockByHugLevel(false, hugLevel);
@@ -245,7 +245,7 @@ public class UpgradeItem : MonoBehaviour
 
         if (upgradeButton.item == UpgradeItemNames.Heart_AutoCreate)
         {
-            if (Singleton<DataController>.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) > 0)
+            if (DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_AutoCreate) > 0)
             {
                 // The progress bar is started only once the auto-create upgrade has been bought.
                 if(!GetComponent<ListItemProgressBar>().IsStarted)

@@ -22,12 +22,12 @@ public class YesNoDialog : MonoBehaviour
         TitleText.text = title;
         ContentText.text = content;
         if (yes == string.Empty)
-            OKText.text = Singleton<TextDataManager>.Instance.GetText("UI_OK");
+            OKText.text = TextDataManager.Instance.GetText("UI_OK");
         else
             OKText.text = yes;
 
         if (no == string.Empty)
-            NoText.text = Singleton<TextDataManager>.Instance.GetText("UI_NO");
+            NoText.text = TextDataManager.Instance.GetText("UI_NO");
         else
             NoText.text = no;
 
