@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: each data manager, made as TitleScenes.EnsureManagers makes it, loads its file under src/Resources/Data.</summary>
+/// <summary>Each data manager, made as TitleScenes.EnsureManagers makes it, loads its file under src/Resources/Data.</summary>
 [Collection("Engine")]
 public class DataFilesTests
 {

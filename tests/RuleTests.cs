@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using U = UpgradeItemNames;
 
-/// <summary>Issue 12: the rules the jobs rest on, through the real classes as the scene builders make them.</summary>
+/// <summary>The rules the jobs rest on, through the real classes as the scene builders make them.</summary>
 [Collection("Engine")]
 public class RuleTests
 {
