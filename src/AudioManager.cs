@@ -117,10 +117,10 @@ public class AudioManager : Singleton<AudioManager>
     // 미니게임 BGM 부분.
     public void ChangeBGM(BGM toBGM, float fromTime, float ToTime)
     {
-        StartCoroutine(ieChangeBMG(toBGM, fromTime, ToTime));
+        StartCoroutine(ieChangeBGM(toBGM, fromTime, ToTime));
     }
 
-    IEnumerator ieChangeBMG(BGM toBGM, float fromTime, float ToTime)
+    IEnumerator ieChangeBGM(BGM toBGM, float fromTime, float ToTime)
     {
         float timeDelta = 0f;
         while(timeDelta <= fromTime)
