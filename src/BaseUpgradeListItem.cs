@@ -21,20 +21,20 @@ public class BaseUpgradeListItem
     {
         get
         {
-            SystemLanguage sl;
+            SystemLanguage language;
             switch (PlayerPrefs.GetString("LANGUAGE", string.Empty))
             {
                 case "KR":
-                    sl = SystemLanguage.Korean;
+                    language = SystemLanguage.Korean;
                     break;
                 case "EN":
-                    sl = SystemLanguage.English;
+                    language = SystemLanguage.English;
                     break;
                 default:
-                    sl = Application.systemLanguage;
+                    language = Application.systemLanguage;
                     break;
             }
-            return sl == SystemLanguage.Korean ? ItemTitleKR : ItemTItleEN;
+            return language == SystemLanguage.Korean ? ItemTitleKR : ItemTItleEN;
         }
     }
 }

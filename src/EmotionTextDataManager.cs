@@ -11,7 +11,7 @@ public class EmotionTextData
     public string ContentKR;
     public string ContentEN;
 
-    SystemLanguage sl;
+    SystemLanguage language;
 
     public EmotionTextData(int _id, int _type, string kr, string en)
     {   //데이터 읽어들여서 변수에 할당
@@ -31,17 +31,17 @@ public class EmotionTextData
         switch (PlayerPrefs.GetString("LANGUAGE", string.Empty))
         {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
-        if (sl == SystemLanguage.Korean)
+        if (language == SystemLanguage.Korean)
             return ContentKR;
         else
             return ContentEN;
@@ -59,7 +59,7 @@ public class EmotionTextDataManager :Singleton<EmotionTextDataManager>
     public bool IsDataInited = false;
     public string filePath;
 
-    SystemLanguage sl;
+    SystemLanguage language;
 
     void Awake()
     {
@@ -73,7 +73,7 @@ public class EmotionTextDataManager :Singleton<EmotionTextDataManager>
 
     public void ChangeLanguage(SystemLanguage lang)
     {
-        sl = lang;
+        language = lang;
     }
 
     public void ConstructItemDatabase()
@@ -89,13 +89,13 @@ public class EmotionTextDataManager :Singleton<EmotionTextDataManager>
         switch (PlayerPrefs.GetString("LANGUAGE", string.Empty))
         {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
@@ -110,13 +110,13 @@ public class EmotionTextDataManager :Singleton<EmotionTextDataManager>
         // makes Dictionary.Add throw, which leaves IsDataInited false.
         foreach (var item in jsonData)
         {
-            JSONObject obj = item.Value.Obj;
+            JSONObject entry = item.Value.Obj;
 
-            database.Add((int)obj.GetNumber("ID"), new EmotionTextData(
-                (int)obj.GetNumber("ID"),
-                (int)obj.GetNumber("EMOTION_TYPE"),
-                obj.GetString("KR").Replace("\\n", "\n"),
-                obj.GetString("EN").Replace("\\n", "\n")
+            database.Add((int)entry.GetNumber("ID"), new EmotionTextData(
+                (int)entry.GetNumber("ID"),
+                (int)entry.GetNumber("EMOTION_TYPE"),
+                entry.GetString("KR").Replace("\\n", "\n"),
+                entry.GetString("EN").Replace("\\n", "\n")
                 ));     //db에 담기
         }
         IsDataInited = true;
@@ -131,7 +131,7 @@ public class EmotionTextDataManager :Singleton<EmotionTextDataManager>
     {   //ID값을 받아 맞는 문구 리턴, 없을 시 입력 ID리턴
         if (database.ContainsKey(id))
         {
-            if (sl == SystemLanguage.Korean)
+            if (language == SystemLanguage.Korean)
                 return database[id].ContentKR;
             else
                 return database[id].ContentEN;
