@@ -13,19 +13,19 @@ public class BigNumber : MonoBehaviour
     {
         double origin = number;
 
-        double index = 1000;
+        double threshold = 1000;
         int level = -1;
 
         string unit;
-        if (number >= index)
+        if (number >= threshold)
         {
-            while (number >= index)
+            while (number >= threshold)
             {
-                index *= 1000;
+                threshold *= 1000;
                 level += 1;
             }
 
-            number /= (index / 1000d);
+            number /= (threshold / 1000d);
             // A value that rounds up to 1000.0 is shown in the next unit.
             if (System.Math.Round(number, 1) >= 1000)
             {
@@ -57,7 +57,7 @@ public class BigNumber : MonoBehaviour
     {
         string output = string.Empty;
         // Past Z the letter is repeated: index 26 gives "AA" and index 27 gives "BB".
-        int sizeIndex = Mathf.FloorToInt((float)index / 26.0f) + 1;//0~25까지 +1
+        int sizeIndex = Mathf.FloorToInt(index / 26.0f) + 1;//0~25까지 +1
 
         int alphaIndex = index % 26;
         for (int i = 0; i < sizeIndex; i++)
