@@ -102,7 +102,7 @@ public class BlockManager : MonoBehaviour
                     data.IsSpecial = true;
                     specialBlockCount--;
                 }
-                data.type = (HeartMonsterType) Random.Range(0, 5);
+                data.type = (HeartMonsterType) Random.Range(0, (int)HeartMonsterType.Max);
                 AddBlock(data);
             }
 
@@ -132,11 +132,11 @@ public class BlockManager : MonoBehaviour
 
     public void SetAllBlockToSpecial(int count)
     {
-        foreach(HeartMonBlockData B in BlockDataQ)
+        foreach(HeartMonBlockData blockData in BlockDataQ)
         {
             if (count > 0)
             {
-                B.IsSpecial = true;
+                blockData.IsSpecial = true;
                 count -= 1;
             }
             else
