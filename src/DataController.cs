@@ -152,9 +152,9 @@ public class DataController : Singleton<DataController>
             // most three plays can be owed back no matter how often this is called.
             minigame1_remainTime += MiniGameCoolTimeSecond;
 
-            if (minigame1_remainTime > MiniGameCoolTimeSecond * 3)
+            if (minigame1_remainTime > MiniGameCoolTimeSecond * MiniGameMaxPlayCount)
             {
-                minigame1_remainTime = MiniGameCoolTimeSecond * 3;
+                minigame1_remainTime = MiniGameCoolTimeSecond * MiniGameMaxPlayCount;
             }
 
             PlayerPrefs.SetInt(Minigame_RemainTimeName + "1", minigame1_remainTime);
@@ -163,9 +163,9 @@ public class DataController : Singleton<DataController>
         {
             minigame2_remainTime += MiniGameCoolTimeSecond;
 
-            if (minigame2_remainTime > MiniGameCoolTimeSecond * 3)
+            if (minigame2_remainTime > MiniGameCoolTimeSecond * MiniGameMaxPlayCount)
             {
-                minigame2_remainTime = MiniGameCoolTimeSecond * 3;
+                minigame2_remainTime = MiniGameCoolTimeSecond * MiniGameMaxPlayCount;
             }
 
             PlayerPrefs.SetInt(Minigame_RemainTimeName + "2", minigame2_remainTime);
@@ -361,7 +361,7 @@ public class DataController : Singleton<DataController>
         string itemName = string.Empty;
 
         // Object index 0 is not treated as a sub-index here, so index 0 reads the bare enum key.
-        // GetUpgradeItemPower, by contrast, does treat param_2 = 0 as a sub-index.
+        // GetUpgradeItemPower, by contrast, does treat objectIndex = 0 as a sub-index.
         if (object_level > 0)
             itemName = item.ToString() + "_" + object_level;
         else
@@ -564,19 +564,19 @@ public class DataController : Singleton<DataController>
     }
 
     // 강화에 따른 보너스 수치 계산
-    public double GetUpgradeItemPower(UpgradeItemNames item, int level = 0, int param_1 = 0, int param_2 = -1)
+    public double GetUpgradeItemPower(UpgradeItemNames item, int level = 0, int baseLevel = 0, int objectIndex = -1)
     {
         double power = 0;
 
         // With level 0 and no sub-index, the stored level is used and a missing key throws. With a
         // sub-index, a missing key leaves the level at 0, which makes most formulas below yield
         // their level-0 value.
-        if(level == 0 && param_2 == -1)
+        if(level == 0 && objectIndex == -1)
             level = UpgradeItemLevels[item.ToString()];
-        else if(level == 0 && param_2 >= 0)
+        else if(level == 0 && objectIndex >= 0)
         {
-            if (UpgradeItemLevels.ContainsKey(item.ToString() + "_" + param_2))
-                level = UpgradeItemLevels[item.ToString() + "_" + param_2];
+            if (UpgradeItemLevels.ContainsKey(item.ToString() + "_" + objectIndex))
+                level = UpgradeItemLevels[item.ToString() + "_" + objectIndex];
         }
 
         switch (item)
@@ -591,22 +591,22 @@ public class DataController : Singleton<DataController>
                 }
                 break;
             case UpgradeItemNames.HeartPetLevel:
-                // The per-level gain is multiplied by 2 raised to ⌊(param_1 − 1) / 10⌋. The hug
-                // power at level param_1 is then added as the base value.
-                double res = Math.Pow(2, Mathf.Floor((param_1 - 1) / 10));
+                // The per-level gain is multiplied by 2 raised to ⌊(baseLevel − 1) / 10⌋. The hug
+                // power at level baseLevel is then added as the base value.
+                double baseMultiplier = Math.Pow(2, Mathf.Floor((baseLevel - 1) / 10));
                 for (int i = 0; i < level - 1; i++)
                 {
-                    power += Math.Pow(2, Mathf.Floor(i / 10)) * res;
+                    power += Math.Pow(2, Mathf.Floor(i / 10)) * baseMultiplier;
                 }
-                power += this.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, param_1);
+                power += this.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, baseLevel);
                 break;
             case UpgradeItemNames.HeartIslandLevel:
-                res = Math.Pow(2, Mathf.Floor((param_1 - 1) / 10));
+                baseMultiplier = Math.Pow(2, Mathf.Floor((baseLevel - 1) / 10));
                 for (int i = 0; i < level - 1; i++)
                 {
-                    power += Math.Pow(2, Mathf.Floor(i / 10)) * res;
+                    power += Math.Pow(2, Mathf.Floor(i / 10)) * baseMultiplier;
                 }
-                power += this.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, param_1);
+                power += this.GetUpgradeItemPower(UpgradeItemNames.HugPowerLevel, baseLevel);
                 break;
             case UpgradeItemNames.HeartMon_CreateTime:
                 // Each level shortens the create time by 0.1. Level 1 gives 6.0 and level 11 gives
@@ -727,12 +727,12 @@ public class DataController : Singleton<DataController>
                     inc = 1;
                 break;
             case UpgradeItemNames.HeartPetLevel:
-                double res = Math.Pow(2, Mathf.Floor((defValue - 1) / 10f));
-                inc = Math.Pow(2, Mathf.Floor((curLevel - 1) / 10f)) * res;
+                double baseMultiplier = Math.Pow(2, Mathf.Floor((defValue - 1) / 10f));
+                inc = Math.Pow(2, Mathf.Floor((curLevel - 1) / 10f)) * baseMultiplier;
                 break;
             case UpgradeItemNames.HeartIslandLevel:
-                res = Math.Pow(2, Mathf.Floor((defValue - 1) / 10f));
-                inc = Math.Pow(2, Mathf.Floor((curLevel - 1) / 10f)) * res;
+                baseMultiplier = Math.Pow(2, Mathf.Floor((defValue - 1) / 10f));
+                inc = Math.Pow(2, Mathf.Floor((curLevel - 1) / 10f)) * baseMultiplier;
                 break;
             case UpgradeItemNames.Max:
                 break;
@@ -872,12 +872,12 @@ public class DataController : Singleton<DataController>
     // PlayerPrefs로부터 게임 데이터 로드
     public void LoadData()
     {
-        double doubleTemp = 0;
+        double savedHealingPower = 0;
         // If parsing fails, healingPower is left at 0. Assigning the field directly skips the save
         // and the change event. Gem, by contrast, goes through its setter, so it fires the event
         // and writes the value back.
-        double.TryParse(PlayerPrefs.GetString(HealingPowerName, "0"), out doubleTemp);
-        healingPower = doubleTemp;
+        double.TryParse(PlayerPrefs.GetString(HealingPowerName, "0"), out savedHealingPower);
+        healingPower = savedHealingPower;
         Gem = PlayerPrefs.GetInt(GemCountName, 0);
         heartCount = PlayerPrefs.GetInt(HeartAvailableCountName, 0);
 
