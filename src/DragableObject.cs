@@ -122,12 +122,12 @@ public class DragableObject : MonoBehaviour
                         if (cols[i].gameObject == this.gameObject)
                             continue;
 
-                        GameObject obj = cols[i].gameObject;
-                        itemFolded = obj;
+                        GameObject foldTarget = cols[i].gameObject;
+                        itemFolded = foldTarget;
 
                         if (OnObjectFolded != null)
                         {
-                            OnObjectFolded.Invoke(obj);
+                            OnObjectFolded.Invoke(foldTarget);
                         }                        
 
                         folded = true;
