@@ -293,28 +293,28 @@ public class GameUI : Singleton<GameUI>
     public float GetBoundary(Direction direction)
     {
         ProCamera2DNumericBoundaries bound = Camera.main.GetComponent<ProCamera2DNumericBoundaries>();
-        float _returnBoundary = 0f;
+        float boundary = 0f;
         switch (direction)
         {
             case Direction.Top:
-                _returnBoundary = bound.TopBoundary;
+                boundary = bound.TopBoundary;
                 break;
             case Direction.Bottom:
-                _returnBoundary = bound.BottomBoundary;
+                boundary = bound.BottomBoundary;
                 break;
             case Direction.Left:
-                _returnBoundary = bound.LeftBoundary;
+                boundary = bound.LeftBoundary;
                 break;
             case Direction.Right:
-                _returnBoundary = bound.RightBoundary;
+                boundary = bound.RightBoundary;
                 break;
             // Directions without a camera boundary return -1.
             default:
-                _returnBoundary = -1f;
+                boundary = -1f;
                 break;
         }
 
-        return _returnBoundary;
+        return boundary;
     }
 
 
