@@ -70,12 +70,12 @@ public class HPGenerator : Singleton<HPGenerator>
         // Repeated IDs are ignored, so each island has at most one generator.
         if (!hiGenerators.ContainsKey(_heartIslandID))
         {
-            HeartIslandHPGenerator _lc = Instantiate(hiGeneratorPrefab);
-            _lc.transform.SetParent(this.transform);
+            HeartIslandHPGenerator generator = Instantiate(hiGeneratorPrefab);
+            generator.transform.SetParent(this.transform);
             
-            _lc.ConstructIsland(HeartIslandDataManager.Instance.GetHeartIslandData(_heartIslandID));
+            generator.ConstructIsland(HeartIslandDataManager.Instance.GetHeartIslandData(_heartIslandID));
 
-            hiGenerators.Add(_heartIslandID, _lc);
+            hiGenerators.Add(_heartIslandID, generator);
         }
     }
 
