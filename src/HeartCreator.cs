@@ -90,8 +90,7 @@ public class HeartCreator : MonoBehaviour
                     return;
                 }
                 creating = true;
-                bool IsUseRapid = DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_RapidCreation) > 0;
-                if(IsUseRapid)
+                if(DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_RapidCreation) > 0)
                 {
                     // Every Nth creation, N being the rapid-creation power, yields a level 1 heart
                     // and restarts the count; e.g. with power 3 the order runs 0, 1, then the
@@ -156,22 +155,22 @@ public class HeartCreator : MonoBehaviour
         }
         // Pooled objects may come back inactive and carrying old state, so every field used is set
         // again here.
-        HeartObject phi = ObjectPool.current.GetObject(heartPrefab.gameObject).GetComponent<HeartObject>();
-        phi.gameObject.SetActive(true);
-        phi.transform.SetParent(CreatePosition, false);
+        HeartObject heart = ObjectPool.current.GetObject(heartPrefab.gameObject).GetComponent<HeartObject>();
+        heart.gameObject.SetActive(true);
+        heart.transform.SetParent(CreatePosition, false);
         if (IsCreatedHeart)
         {
-            phi.transform.position = this.HeartPositions.transform.GetChild(position).position;
+            heart.transform.position = this.HeartPositions.transform.GetChild(position).position;
         }
         else
         {
-            phi.transform.position = CreatePosition.position;
-            phi.AddForce();
+            heart.transform.position = CreatePosition.position;
+            heart.AddForce();
         }
-        phi.HeartLevel = level;
-        phi.UpdateSprite();
-        phi.OnUpgradeHeart = OnUpgradeHeart;
-        phi.GetComponent<DragableObject>().currentCamera = CurrentCamera;
+        heart.HeartLevel = level;
+        heart.UpdateSprite();
+        heart.OnUpgradeHeart = OnUpgradeHeart;
+        heart.GetComponent<DragableObject>().currentCamera = CurrentCamera;
 
         AudioManager.Instance.PlaySFX(SFX.Create);
 
