@@ -79,7 +79,7 @@ public class HeartIsland : MonoBehaviour
             rt.transform.SetParent(GameUI.Instance.LobbyBottomBar.transform, false);
 
             Vector3 pos = Camera.main.WorldToScreenPoint(this.transform.position + Vector3.up * 1.0f);
-            rt.color = (Color)new Color32(255, 193, 132, 255);
+            rt.color = new Color32(255, 193, 132, 255);
             rt.Play("+" + BigNumber.NumberFormat(ConnectedGenerator.GeneratedHPAmount), 20, pos, Direction.Top, 20.0f, OnTextEnd);
         }
 
