@@ -25,13 +25,13 @@ public class HeartIslandManager : Singleton<HeartIslandManager>
         HeartIslandHPGenerator generator = HPGenerator.Instance.GetHIGenerator(_id);
         if (generator == null)
             return;
-        HeartIsland hi = Instantiate(HeartIslandPrefab);
-        hi.transform.SetParent(transform, false);
+        HeartIsland island = Instantiate(HeartIslandPrefab);
+        island.transform.SetParent(transform, false);
         // The slot comes from the island ID: ID 1 uses child 0, so there must be at least as many
         // children as the highest ID.
-        hi.transform.position = HeartIslandPositions.GetChild(_id - 1).position;
+        island.transform.position = HeartIslandPositions.GetChild(_id - 1).position;
 
-        hi.InitializeIsland(generator);
+        island.InitializeIsland(generator);
 
         if(StartImmediate)
             generator.StartProduction();
