@@ -80,7 +80,7 @@ public class HeartObject : MonoBehaviour
         Ev2Chance = (PlayerPrefs.GetInt(EvolutionJumpTwoChanceName, 1)) == 1 ? true : false;
 
         int evolutionCount = 1;
-        bool _evolutionChance = false;
+        bool jumpedThreeLevels = false;
 
         if (DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_JumpEvolution_3) > 0)
         {
@@ -109,7 +109,7 @@ public class HeartObject : MonoBehaviour
                     if ((HeartLevel + 3 <= MaxHeartLevel) && DataController.Instance.CreatedHeartList.Count - 1 > HeartLevel + 2)
                     {
                         evolutionCount = 3;
-                        _evolutionChance = true;
+                        jumpedThreeLevels = true;
                         Ev3Chance = true;
                         EvolutionJumpCount_3 = evoChance;
                     }
@@ -121,11 +121,10 @@ public class HeartObject : MonoBehaviour
             {
                 if (Ev3Chance && (HeartLevel + 3 <= MaxHeartLevel) && DataController.Instance.CreatedHeartList.Count - 1 > HeartLevel + 2) // 기회 남아있음.
                 {
-                    float fRand = Random.Range(0f, 1f);
-                    if (fRand <= fevoChance)
+                    if (Random.Range(0f, 1f) <= fevoChance)
                     {
                         evolutionCount = 3;
-                        _evolutionChance = true;
+                        jumpedThreeLevels = true;
                         Ev3Chance = false;
                      
                     }
@@ -141,7 +140,7 @@ public class HeartObject : MonoBehaviour
         }
 
         // The two-level jump is tried only when no three-level jump happened this merge.
-        if (!_evolutionChance && DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_JumpEvolution_2) > 0)
+        if (!jumpedThreeLevels && DataController.Instance.GetUpgradeLevel(UpgradeItemNames.Heart_JumpEvolution_2) > 0)
         {
             // jump
             int evoChance = (int)DataController.Instance.GetUpgradeItemPower(UpgradeItemNames.Heart_JumpEvolution_2, 0, 0, -1);
@@ -161,7 +160,7 @@ public class HeartObject : MonoBehaviour
                 {
                     if ((HeartLevel + 2 <= MaxHeartLevel) && DataController.Instance.CreatedHeartList.Count - 1 > HeartLevel + 1)
                     {
-                        // _evolutionChance is not set in this block; it only controls skipping the
+                        // jumpedThreeLevels is not set in this block; it only controls skipping the
                         // two-level check.
                         evolutionCount = 2;
                         Ev2Chance = true;
@@ -173,8 +172,7 @@ public class HeartObject : MonoBehaviour
             {
                 if (Ev2Chance && (HeartLevel + 2 <= MaxHeartLevel) && DataController.Instance.CreatedHeartList.Count - 1 > HeartLevel + 1) // 기회 남아있음.
                 {
-                    float fRand = UnityEngine.Random.Range(0f, 1f);
-                    if (fRand <= fevoChance) // 기회가 있고, 성공시
+                    if (UnityEngine.Random.Range(0f, 1f) <= fevoChance) // 기회가 있고, 성공시
                     {
                         evolutionCount = 2;
                         Ev2Chance = false;
