@@ -16,7 +16,7 @@ public class HeartIslandDataManager : Singleton<HeartIslandDataManager>
     private Dictionary<int, HeartIslandData> database = new Dictionary<int, HeartIslandData>();
     public string filePath;
 
-    private SystemLanguage sl;
+    private SystemLanguage language;
 
     void Awake()
     {
@@ -50,17 +50,17 @@ public class HeartIslandDataManager : Singleton<HeartIslandDataManager>
         switch(PlayerPrefs.GetString("LANGUAGE", string.Empty))
         {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
-        if(sl == SystemLanguage.Korean)
+        if(language == SystemLanguage.Korean)
         {
             LANGUAGE_TYPE = "KR";
         }
@@ -70,8 +70,7 @@ public class HeartIslandDataManager : Singleton<HeartIslandDataManager>
         }
         while (enumerator.MoveNext())
         {
-            var item = enumerator.Current;
-            JSONObject jsonObject = item.Value.Obj;
+            JSONObject jsonObject = enumerator.Current.Value.Obj;
 
             // Dictionary.Add throws on a duplicate ID, which stops the load before IsDataInited is
             // set.
