@@ -190,8 +190,7 @@ public class PrimeHeart : MonoBehaviour
                 {
                     continue;
                 }
-                string SaveString = ((int)hm.monsterType).ToString() + "#" + ((int)hm.heart).ToString();
-                sb.Append(SaveString);
+                sb.Append(((int)hm.monsterType).ToString() + "#" + ((int)hm.heart).ToString());
                 // The separator uses the child index, so a skipped last child can leave a trailing
                 // '|'. Loading ignores the empty entry this produces.
                 if (i < HeartMons.childCount - 1)
@@ -208,8 +207,7 @@ public class PrimeHeart : MonoBehaviour
 
         // The next half type is saved with the list so the left/right alternation carries on
         // across sessions.
-        int nextHeartSave = (int)nextHeartType;
-        PlayerPrefs.SetInt(LastHeartStateName, nextHeartSave);
+        PlayerPrefs.SetInt(LastHeartStateName, (int)nextHeartType);
 
         PlayerPrefs.Save();
     }
@@ -336,7 +334,7 @@ public class PrimeHeart : MonoBehaviour
     {
         // Five visibility slots are read, and a missing key counts as visible (default 1). One
         // visible type is enough to allow production.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < (int)HeartMonsterType.Max; i++)
         {
             if (PlayerPrefs.GetInt(DataController.HeartMonVisibleSettingName + i, 1) == 1)
             {
@@ -413,21 +411,21 @@ public class PrimeHeart : MonoBehaviour
                 availableHeartMonList.Add(i);
             }
 
-            int delnum = typeNumber;
+            int candidateIndex = typeNumber;
             // Draws again until a visible type comes up, taking candidates out of the list as it
-            // goes. delnum indexes the list, which starts out matching the type numbers. When one
+            // goes. candidateIndex indexes the list, which starts out matching the type numbers. When one
             // candidate is left it is used even if hidden.
             while (!CanCreateHeartMonType((HeartMonsterType)typeNumber) && CanCreateHeartMon) //만들 수 없는 몬스터 이면
             {
                 try
                 {
-                    availableHeartMonList.RemoveAt(delnum);
+                    availableHeartMonList.RemoveAt(candidateIndex);
                 } catch
                 {
                     print(availableHeartMonList.Count);
                 }
-                delnum = Random.Range(0, availableHeartMonList.Count);
-                typeNumber = availableHeartMonList[delnum];
+                candidateIndex = Random.Range(0, availableHeartMonList.Count);
+                typeNumber = availableHeartMonList[candidateIndex];
                 //리스트에 ui 몬스터가 선택됬으나, 만들 수 있을 때
                 if (availableHeartMonList.Count == 1)
                 {
@@ -473,10 +471,9 @@ public class PrimeHeart : MonoBehaviour
             }
             else
             {
-                float seed = Random.Range(0f, 1f);
                 // The gem roll happens only on non-full spawns, and a gem spawn does not move the
                 // left/right alternation forward.
-                if (seed <= SpecialHeartMonChance)
+                if (Random.Range(0f, 1f) <= SpecialHeartMonChance)
                 {
                     monster.GetComponent<HeartMonster>().OnBirth(HeartMonCreateArea, HeartState.Gem);
                 }
@@ -630,8 +627,8 @@ public class PrimeHeart : MonoBehaviour
         float deltaTime = 0f;
         while (deltaTime <= 3f)
         {
-            float pp = Mathf.PingPong(deltaTime * 1f, 0.5f);
-            target.color = new Color(pp * 0.5f + 0.7f, pp + 0.5f, pp + 0.5f, target.color.a);
+            float pulse = Mathf.PingPong(deltaTime * 1f, 0.5f);
+            target.color = new Color(pulse * 0.5f + 0.7f, pulse + 0.5f, pulse + 0.5f, target.color.a);
             deltaTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
