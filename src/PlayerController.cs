@@ -116,8 +116,8 @@ public class PlayerController : MonoBehaviour
         float deltaTime = 0;
         while (deltaTime <= 3)
         {
-            float pp = Mathf.PingPong(deltaTime * 1f, 0.5f);
-            target.color = new Color(pp * 0.5f + 0.7f, pp + 0.5f, pp + 0.5f, target.color.a);
+            float pulse = Mathf.PingPong(deltaTime * 1f, 0.5f);
+            target.color = new Color(pulse * 0.5f + 0.7f, pulse + 0.5f, pulse + 0.5f, target.color.a);
             deltaTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
