@@ -61,8 +61,7 @@ public class MonsterPool : MonoBehaviour
     public GameObject GetObjectByRandom()
     {
         // createWeight must have one entry per prefab, since the chosen index selects a pool row.
-        int poolNumber = GameUtility.RandomChance.Choose(createWeight);
-        return GetObject(poolNumber);
+        return GetObject(GameUtility.RandomChance.Choose(createWeight));
     }
 
     public void Release(GameObject obj)
