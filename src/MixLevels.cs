@@ -33,15 +33,15 @@ public class MixLevels : MonoBehaviour {
     }
     public float GetSFXLevel()
     {
-        float f = 0f;
-        masterMixer.GetFloat(paramSFX,out f);
-        return f;
+        float level = 0f;
+        masterMixer.GetFloat(paramSFX,out level);
+        return level;
     }
 
     public float GetBGMLevel()
     {
-        float f = 0f;
-        masterMixer.GetFloat(paramBGM,out f);
-        return f;
+        float level = 0f;
+        masterMixer.GetFloat(paramBGM,out level);
+        return level;
     }
 }
