@@ -10,7 +10,7 @@ public static class MethodExtensionForMonoBehaviourTransform
         T t = child.GetComponent<T>();
         if (t == null)
         {
-            t = child.gameObject.AddComponent<T>() as T;
+            t = child.gameObject.AddComponent<T>();
         }
         return t;
     }
