@@ -147,15 +147,15 @@ public class QuestManager : Singleton<QuestManager>
     public void CheckNewHeartIsland()
     {
         int count = HPGenerator.Instance.hiGenerators.Count;
-        int reachValue = (int)QuestItemProgressValues[(int)QuestItems.NewHeartIslandName];
+        int claimCount = (int)QuestItemProgressValues[(int)QuestItems.NewHeartIslandName];
 
 
         QuestListItem targetItem = Items[(int)QuestItems.NewHeartIslandName];
 
-        int restLevel = count - reachValue;
+        int unclaimedCount = count - claimCount;
 
 
-        if (restLevel > 0 && count > 0)
+        if (unclaimedCount > 0 && count > 0)
         {
             targetItem.SetProgressBarValue(1, 1);
         }
@@ -168,13 +168,13 @@ public class QuestManager : Singleton<QuestManager>
         int rewardGem;
         // The reward rises by 1 per claim up to 5 claims, then by 5. Example: 3 claims give 8 gems
         // and 7 claims give 20.
-        if (reachValue <= 5)
+        if (claimCount <= 5)
         {
-            rewardGem = 5 + reachValue;
+            rewardGem = 5 + claimCount;
         }
         else
         {
-            rewardGem = 10 + (reachValue - 5) * 5;
+            rewardGem = 10 + (claimCount - 5) * 5;
         }
         QuestRewardGemValues[(int)QuestItems.NewHeartIslandName] = rewardGem;
         targetItem.RewardGemAmount = rewardGem;
@@ -206,8 +206,8 @@ public class QuestManager : Singleton<QuestManager>
 
             // Exactly one day since the last run adds to the streak. Any other gap resets the
             // streak to 1, counting today.
-            int dayConsec = (System.DateTime.Today - lastLoginDay).Days;
-            if (dayConsec == 1)
+            int daysSinceLastRun = (System.DateTime.Today - lastLoginDay).Days;
+            if (daysSinceLastRun == 1)
             {
                 AddQuestProgress(QuestItems.AttendThreeConsecutiveDays);
             }
@@ -284,7 +284,7 @@ public class QuestManager : Singleton<QuestManager>
 
     public bool CheckUncheckedItem()
     {
-        bool condition = false;
+        bool hasUncheckedItem = false;
         for (int i = 0; i < 10; i++)
         {
             // Level and island quests are left out here. For them the loop depends on the
@@ -294,27 +294,27 @@ public class QuestManager : Singleton<QuestManager>
                 if (i == (int)QuestItems.DailyAttendance)
                 {
                     if (!IsDailyAttendanceRewardReceived)
-                        condition = true;
+                        hasUncheckedItem = true;
                 }
                 else if (i != (int)QuestItems.HugLevelReach)
                 {
-                    condition = true;
+                    hasUncheckedItem = true;
 
                 }
-                if (condition) break;
+                if (hasUncheckedItem) break;
             }
             // A full bar that has not been marked ended also lights the alarm.
             if (Items[i].ProgressBarImage.value == 1f && Items[i].ProgressEnded == false)
             {
-                condition = true;
+                hasUncheckedItem = true;
                 break;
             }
         }
 
-        AlarmImage.gameObject.SetActive(condition);
+        AlarmImage.gameObject.SetActive(hasUncheckedItem);
 
 
-        return condition;
+        return hasUncheckedItem;
     }
 
     public void LoadQuestProcessData()
