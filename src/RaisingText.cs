@@ -32,8 +32,7 @@ public class RaisingText : MonoBehaviour {
     }
 
     Vector3 worldToScreen(Vector3 world) {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        return screen;
+        return Camera.main.WorldToScreenPoint(world);
     }
 
     /// <summary>
@@ -74,12 +73,12 @@ public class RaisingText : MonoBehaviour {
         if (UseRising == false) return;
 
         float distance = Vector3.Distance(startPosition, rectTransform.position);
-        float ratio = 0.5f;
-        float pos = distance / moveDistance;
+        float fadeStart = 0.5f;
+        float progress = distance / moveDistance;
         rectTransform.position += moveVector * speed * Time.deltaTime;
         // Full alpha for the first half of the distance, then a linear fade to zero; at 75% of a
         // distance of 10 the alpha is 0.5.
-        thisText.color = new Color(thisText.color.r, thisText.color.g, thisText.color.b, 1 - Mathf.Clamp((pos < ratio ? (pos - ratio) : (distance - (moveDistance * ratio)) / (moveDistance - (moveDistance * ratio))), 0f, 1f));
+        thisText.color = new Color(thisText.color.r, thisText.color.g, thisText.color.b, 1 - Mathf.Clamp((progress < fadeStart ? (progress - fadeStart) : (distance - (moveDistance * fadeStart)) / (moveDistance - (moveDistance * fadeStart))), 0f, 1f));
         // The end callback runs before deactivation, so a pool can take the object back while it
         // is still active.
         if (distance >= moveDistance) {
