@@ -42,7 +42,6 @@ public class ResultPanel : MonoBehaviour
     /// </summary>
     public bool CheckMiniGamePlayCount()
     {
-        var isExit = false;
         PlayCountRemain = DataController.GetMiniGamePlayCount(MiniGameNumber);
         if (PlayCountRemain > 0)
         {
@@ -53,7 +52,7 @@ public class ResultPanel : MonoBehaviour
             RetryButton.interactable = false;
         }
 
-        return isExit;
+        return false;
     }
 
     public void OnGameOver(int score)
