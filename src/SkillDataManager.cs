@@ -10,7 +10,7 @@ public class SkillDataManager : Singleton<SkillDataManager> {
 
     public string filePath;
 
-    SystemLanguage sl;
+    SystemLanguage language;
 
     void Awake() {
         ConstructItemDatabase();
@@ -35,13 +35,13 @@ public class SkillDataManager : Singleton<SkillDataManager> {
         string lang = PlayerPrefs.GetString("LANGUAGE", string.Empty);
         switch (lang) {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
@@ -52,32 +52,31 @@ public class SkillDataManager : Singleton<SkillDataManager> {
         }
        
         foreach (KeyValuePair<string, JSONValue> item in jsonData) {
-            var pair = item;
-            var obj = pair.Value.Obj;
+            var row = item.Value.Obj;
             // Read outside the try block, so a row with no SKILL_ID is not caught by the handler
             // below.
-            int skillID = (int)obj.GetNumber("SKILL_ID");
+            int skillID = (int)row.GetNumber("SKILL_ID");
             try {
-                SkillData.CommonSkillData data = new SkillData.CommonSkillData((int)obj.GetNumber("LEVEL"), (int)obj.GetNumber("COOL_TIME_SECONDS"), (int)obj.GetNumber("UNLOCK_HP_LEVEL"), (int)obj.GetNumber("DIAMOND_COST"), new int[3] 
-                    { (int)obj.GetNumber("PARAM_1"), (int)obj.GetNumber("PARAM_2"), (int)obj.GetNumber("PARAM_3") });
-                int itemCount = -1;
+                SkillData.CommonSkillData data = new SkillData.CommonSkillData((int)row.GetNumber("LEVEL"), (int)row.GetNumber("COOL_TIME_SECONDS"), (int)row.GetNumber("UNLOCK_HP_LEVEL"), (int)row.GetNumber("DIAMOND_COST"), new int[3] 
+                    { (int)row.GetNumber("PARAM_1"), (int)row.GetNumber("PARAM_2"), (int)row.GetNumber("PARAM_3") });
+                int skillIndex = -1;
 
                 // Linear search is fine for the handful of skill types. The first match wins.
                 for (int i = 0; i < database.Count; i++) {
                     if ((int)database[i].skillItemID == skillID) {
-                        itemCount = i;
+                        skillIndex = i;
                         break;
                     }
                 }
 
-                if (itemCount >= 0) {
-                    database[itemCount].AddData(data);
+                if (skillIndex >= 0) {
+                    database[skillIndex].AddData(data);
                 }
                 else {
-                    SkillData _data = new SkillData();
-                    _data.skillItemID = (UpgradeItemNames)skillID;
-                    _data.AddData(data);
-                    database.Add(_data);
+                    SkillData skillData = new SkillData();
+                    skillData.skillItemID = (UpgradeItemNames)skillID;
+                    skillData.AddData(data);
+                    database.Add(skillData);
                 }
 
             }
