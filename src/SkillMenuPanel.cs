@@ -11,7 +11,7 @@ public class SkillMenuPanel : MonoBehaviour {
 
     public bool IsReveal = false;
     RectTransform thisRect;
-    float width;
+    float slideDistance;
     Vector3 buttonOriginalPosition;
 
     bool Moveable = true;
@@ -24,9 +24,9 @@ public class SkillMenuPanel : MonoBehaviour {
         Canvas canvas = GameObject.Find("MainCanvas").GetComponent<Canvas>();
         // The slide distance is the panel width minus the button and a margin, converted to screen
         // units by the canvas scale.
-        width = (thisRect.rect.width - ButtonRect.rect.width - 6.0f) * canvas.scaleFactor;
+        slideDistance = (thisRect.rect.width - ButtonRect.rect.width - 6.0f) * canvas.scaleFactor;
         // MovingSpeed becomes panels per second, so 1 slides across in about one second.
-        MovingSpeed = width * MovingSpeed;
+        MovingSpeed = slideDistance * MovingSpeed;
         buttonOriginalPosition = ButtonImage.transform.localPosition;
     }
 
@@ -40,7 +40,7 @@ public class SkillMenuPanel : MonoBehaviour {
             Vector3 startPosition = transform.position;
             Moveable = false;
             float movingLength = 0;
-            while (movingLength < width) {
+            while (movingLength < slideDistance) {
                 if (!IsReveal) {
                     transform.position = new Vector3(transform.position.x + MovingSpeed * Time.deltaTime, transform.position.y, transform.position.z);
                 } else {
@@ -52,11 +52,11 @@ public class SkillMenuPanel : MonoBehaviour {
             if (!IsReveal) {
                 // Snaps to the exact end position so frame-step overshoot does not build up over
                 // repeated toggles.
-                transform.position = new Vector3(startPosition.x + width, startPosition.y, startPosition.z);
+                transform.position = new Vector3(startPosition.x + slideDistance, startPosition.y, startPosition.z);
                 ButtonImage.sprite = HideSprite;
                 ButtonImage.transform.localPosition = new Vector3(buttonOriginalPosition.x - 4, ButtonImage.transform.localPosition.y, ButtonImage.transform.localPosition.z);
             } else {
-                transform.position = new Vector3(startPosition.x - width, startPosition.y, startPosition.z);
+                transform.position = new Vector3(startPosition.x - slideDistance, startPosition.y, startPosition.z);
                 ButtonImage.sprite = ShowSprite;
                 ButtonImage.transform.localPosition = new Vector3(buttonOriginalPosition.x, ButtonImage.transform.localPosition.y, ButtonImage.transform.localPosition.z);
             }
