@@ -56,10 +56,10 @@ public class SkillTabHug : BaseSkillBehaviour {
                     Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
                     // Uses the mouse position, not the touch position, so with several fingers
                     // every particle lands at the same spot.
-                    Vector3 screenVec = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPos.z);
-                    Vector3 objPos = Camera.main.ScreenToWorldPoint(screenVec);
+                    Vector3 tapScreenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPos.z);
+                    Vector3 tapWorldPos = Camera.main.ScreenToWorldPoint(tapScreenPos);
 
-                    tabParticle.transform.position = new Vector3(objPos.x, objPos.y, 0f);
+                    tabParticle.transform.position = new Vector3(tapWorldPos.x, tapWorldPos.y, 0f);
                    
                     tabParticle.Play();
 
