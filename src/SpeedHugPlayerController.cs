@@ -147,7 +147,7 @@ public class SpeedHugPlayerController : MonoBehaviour
                 GemCreateComboCount = 0;
                 AudioManager.Instance.PlaySFX(SFX.GetGem, 1f);
             }
-            gemSlider.value = (float)GemCreateComboCount / (float)GemCreateRequireAmount;
+            gemSlider.value = (float)GemCreateComboCount / GemCreateRequireAmount;
             GemSliderText.text = GemCreateComboCount.ToString() + " / " + GemCreateRequireAmount;
             GemCountText.text = GemCount.ToString();
         }
@@ -214,18 +214,18 @@ public class SpeedHugPlayerController : MonoBehaviour
             HugPosition.localPosition = new Vector3(Mathf.Abs(HugPosition.localPosition.x), HugPosition.localPosition.y, HugPosition.localPosition.z);
         }
 
-        var check = Physics2D.OverlapCircleAll(positionToHug.position, touchRadius, TouchLayerMask);
+        var hits = Physics2D.OverlapCircleAll(positionToHug.position, touchRadius, TouchLayerMask);
         float mindist = 1000;
         MovingHeartMon nearMon = null;
-        int count = 0;
-        for (int i = 0; i < check.Length; i++)
+        int movingCount = 0;
+        for (int i = 0; i < hits.Length; i++)
         {
-            var mon = check[i].GetComponent<MovingHeartMon>();
+            var mon = hits[i].GetComponent<MovingHeartMon>();
             // Only walking creatures count; dead or stopped ones in the zone are ignored.
             if (mon != null && mon.state == MovingHeartMon.State.Moving)
             {
-                print(check[i].name);
-                count++;
+                print(hits[i].name);
+                movingCount++;
                 if (mon.CanHit())
                 {
                     // Chooses the creature closest to y = 0, not the one nearest the hug zone.
@@ -234,7 +234,7 @@ public class SpeedHugPlayerController : MonoBehaviour
                         nearMon = mon;
                         mindist = Mathf.Abs(mon.transform.position.y);
                                                 
-                        print("가까운 몬스터 : " + check[i].name);
+                        print("가까운 몬스터 : " + hits[i].name);
                     }
                 }
             }            
@@ -242,7 +242,7 @@ public class SpeedHugPlayerController : MonoBehaviour
 
         // A hug into an empty zone ends the round; a zone holding only creatures that cannot be
         // hit is not a miss.
-        if(nearMon == null && count == 0)
+        if(nearMon == null && movingCount == 0)
         {
             OnGameOver();
         }
