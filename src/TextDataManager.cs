@@ -10,7 +10,7 @@ public class TextDataManager : Singleton<TextDataManager> {
 
     public string filePath;
 
-    SystemLanguage sl;
+    SystemLanguage language;
 
     void Awake() {
         ConstructItemDatabase();
@@ -25,7 +25,7 @@ public class TextDataManager : Singleton<TextDataManager> {
     /// Changes only the lookup language; the loaded text is not reloaded.
     /// </summary>
     public void ChangeLanguage(SystemLanguage lang) {
-        sl = lang;
+        language = lang;
     }
     public void ConstructItemDatabase() {
         TextAsset json = Resources.Load(filePath) as TextAsset;
@@ -37,13 +37,13 @@ public class TextDataManager : Singleton<TextDataManager> {
         string lang = PlayerPrefs.GetString("LANGUAGE", string.Empty);
         switch(lang) {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
@@ -54,16 +54,15 @@ public class TextDataManager : Singleton<TextDataManager> {
 
 
         foreach (KeyValuePair<string, JSONValue> item in jsonData) {
-            var pair = item;
-            var obj = pair.Value.Obj;
+            var entry = item.Value.Obj;
             // Ids are stored in lower case, so lookups ignore case. A duplicate id throws and
             // stops the rest of the load.
             database.Add(
-                obj.GetString("ID").ToLower(),
+                entry.GetString("ID").ToLower(),
                 new TextData(
-                    obj.GetString("ID").ToLower(),
-                    obj.GetString("KR").Replace("\\n","\n"),
-                    obj.GetString("EN").Replace("\\n", "\n")
+                    entry.GetString("ID").ToLower(),
+                    entry.GetString("KR").Replace("\\n","\n"),
+                    entry.GetString("EN").Replace("\\n", "\n")
                 )
             );
         }
@@ -74,7 +73,7 @@ public class TextDataManager : Singleton<TextDataManager> {
         id = id.ToLower();
         if (database.ContainsKey(id)) {
             // Any language other than Korean falls back to English.
-            if (sl == SystemLanguage.Korean) {
+            if (language == SystemLanguage.Korean) {
                 return database[id].ContentKR;
             }
             else {
@@ -88,7 +87,7 @@ public class TextDataManager : Singleton<TextDataManager> {
     public string GetText(TranslateTextData _data) {
         string id = _data.StringID.ToLower();
         if (database.ContainsKey(id)) {
-            if (sl == SystemLanguage.Korean) {
+            if (language == SystemLanguage.Korean) {
                 return TranslateTextData.ReplaceParam(database[id].ContentKR, _data.Params);
             }
             else {
