@@ -19,12 +19,12 @@ public struct TranslateTextData {
     /// Replaces |%PARAM_1%| with _params[0], and so on. A null _params throws.
     /// </summary>
     public static string ReplaceParam(string text, params string[] _params) {
-        string _text = text;
+        string result = text;
         for (int i = 0; i < _params.Length; i++) {
             string param = "|%PARAM_" + (i + 1) + "%|";
-            _text = _text.Replace(param, _params[i]);
+            result = result.Replace(param, _params[i]);
         }
-        return _text;
+        return result;
     }
 
     public void UpdateParam(params string[] _params) {
