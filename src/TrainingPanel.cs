@@ -53,7 +53,7 @@ public class TrainingPanel : MonoBehaviour {
             }
             else
             {
-                MiniGameLife[type].GetChild(i).GetChild(0).GetComponent<Image>().fillAmount = 1 - (float)time / (float)DataController.MiniGameCoolTimeSecond;
+                MiniGameLife[type].GetChild(i).GetChild(0).GetComponent<Image>().fillAmount = 1 - (float)time / DataController.MiniGameCoolTimeSecond;
             }
         }
         // Panel index 0 and 1 map to game types 1 and 2 in DataController.
