@@ -289,7 +289,7 @@ public class UpgradeButton : MonoBehaviour
     /// 허그레벨 잠금의 텍스트는 [x] 이상일 때 해제 공식으로 고정됩니다.
     /// Ex)[1] 이상일 때 해제
     /// </summary>
-    public void SetLockByHugLevel(bool isLock, int level)
+    public void SetLockByHugLevel(bool isLock, int hugLevel)
     {
         Locked = isLock;
         if (isLock)
@@ -303,7 +303,7 @@ public class UpgradeButton : MonoBehaviour
                 lockIcon.gameObject.SetActive(false);
             }
             UnlockConditionText.gameObject.SetActive(true);
-            UnlockConditionText.text = TextDataManager.Instance.GetText(new TranslateTextData("UI_LOCKED_BY_HUGLEVEL", new[] { level.ToString() }));
+            UnlockConditionText.text = TextDataManager.Instance.GetText(new TranslateTextData("UI_LOCKED_BY_HUGLEVEL", new[] { hugLevel.ToString() }));
             ButtonText.gameObject.SetActive(false);
             costSpriteHP.gameObject.SetActive(false);
             costSpriteDiamond.gameObject.SetActive(false);
