@@ -21,10 +21,10 @@ public class SpriteData : Singleton<SpriteData> {
     public void Initialize() {
         for (int j = 0; j < SpriteNames.Length; j++) {
 
-            Sprite[] sprite = Resources.LoadAll<Sprite>(SpriteNames[j]);
+            Sprite[] sprites = Resources.LoadAll<Sprite>(SpriteNames[j]);
 
-            for (int i = 0; i < sprite.Length; i++) {
-                HeartSprites.Add(sprite[i].name, sprite[i]);
+            for (int i = 0; i < sprites.Length; i++) {
+                HeartSprites.Add(sprites[i].name, sprites[i]);
             }
         }
         // Counts unique names, not paths.
