@@ -33,7 +33,7 @@ public class ToastDialog : MonoBehaviour
     /// </summary>
     public void Show()
     {
-        Show(message.text, 3f);
+        Show(message.text, duration);
     }
 
     public void Show(string _message, float duration = 3f)
