@@ -17,7 +17,7 @@ public class HeartPetDataManager : Singleton<HeartPetDataManager>
         get { return database.Count; }
     }
 
-    SystemLanguage sl;
+    SystemLanguage language;
 
     void Awake()
     {
@@ -31,7 +31,7 @@ public class HeartPetDataManager : Singleton<HeartPetDataManager>
 
     public void ChangeLanguage(SystemLanguage lang)
     {
-        sl = lang;
+        language = lang;
     }
 
     // Use this for initialization
@@ -62,18 +62,18 @@ public class HeartPetDataManager : Singleton<HeartPetDataManager>
         switch (PlayerPrefs.GetString("LANGUAGE", string.Empty))
         {
             case "KR":
-                sl = SystemLanguage.Korean;
+                language = SystemLanguage.Korean;
                 break;
             case "EN":
-                sl = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             default:
-                sl = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
 
-        if (sl == SystemLanguage.Korean)
+        if (language == SystemLanguage.Korean)
         {
             lang = "KR";
         }
@@ -85,15 +85,14 @@ public class HeartPetDataManager : Singleton<HeartPetDataManager>
 
         while (enumerator.MoveNext())
         {
-            var pair = (KeyValuePair<string, JSONValue>)enumerator.Current;
-            var obj = pair.Value.Obj;
+            var entry = enumerator.Current.Value.Obj;
             // A duplicate ID makes Dictionary.Add throw and stops the load partway through.
-            database.Add((int)(obj.GetNumber("ID")),
-                new HeartPetData((int)(obj.GetNumber("ID")), (int)(obj.GetNumber("LEVEL")), (int)(obj.GetNumber("REQUIRE_LEVEL")),
-                PlayerPrefs.GetInt(HeartPetData.UnlockLevelName + obj.GetNumber("LEVEL"),0),
-                obj.GetString("TITLE_KR"), obj.GetString("TITLE_EN"),
-                obj.GetString("SPRITE_NAME"), obj.GetString("EXPLAIN_" + lang),
-                obj.GetString("ICON_NAME")));
+            database.Add((int)(entry.GetNumber("ID")),
+                new HeartPetData((int)(entry.GetNumber("ID")), (int)(entry.GetNumber("LEVEL")), (int)(entry.GetNumber("REQUIRE_LEVEL")),
+                PlayerPrefs.GetInt(HeartPetData.UnlockLevelName + entry.GetNumber("LEVEL"),0),
+                entry.GetString("TITLE_KR"), entry.GetString("TITLE_EN"),
+                entry.GetString("SPRITE_NAME"), entry.GetString("EXPLAIN_" + lang),
+                entry.GetString("ICON_NAME")));
 
         }
 

@@ -42,7 +42,7 @@ public class HeartPetListItem : MonoBehaviour
         upgradeButton.UseNextIncreaseAmount = false;
         upgradeButton.UseLevelUpTextAtNextIncreateAmount = false;
         upgradeButton.OnUpdateUpgrade += OnUpdateUpgrade;
-        upgradeButton.OnItemPurchased += OnPurchasedIsland;
+        upgradeButton.OnItemPurchased += OnPurchasedPet;
         LevelText = TextDataManager.Instance.GetText("UI_LEVEL");
         upgradeButton.SetLockState(IsLock);
         // This subscribes to the global event in addition to the button's, so a single change can
@@ -131,7 +131,7 @@ public class HeartPetListItem : MonoBehaviour
         }
     }
 
-    public void OnPurchasedIsland(int id)
+    public void OnPurchasedPet(int id)
     {
         string popupTitle = TextDataManager.Instance.GetText(new TranslateTextData("UI_TITLE_NEW_HEARTPET_CREATED", new string[] { data.ItemTitle }));
         int level = DataController.Instance.GetUpgradeLevel(UpgradeItemNames.HugPowerLevel);

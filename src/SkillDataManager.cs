@@ -52,13 +52,13 @@ public class SkillDataManager : Singleton<SkillDataManager> {
         }
        
         foreach (KeyValuePair<string, JSONValue> item in jsonData) {
-            var row = item.Value.Obj;
+            var entry = item.Value.Obj;
             // Read outside the try block, so a row with no SKILL_ID is not caught by the handler
             // below.
-            int skillID = (int)row.GetNumber("SKILL_ID");
+            int skillID = (int)entry.GetNumber("SKILL_ID");
             try {
-                SkillData.CommonSkillData data = new SkillData.CommonSkillData((int)row.GetNumber("LEVEL"), (int)row.GetNumber("COOL_TIME_SECONDS"), (int)row.GetNumber("UNLOCK_HP_LEVEL"), (int)row.GetNumber("DIAMOND_COST"), new int[3] 
-                    { (int)row.GetNumber("PARAM_1"), (int)row.GetNumber("PARAM_2"), (int)row.GetNumber("PARAM_3") });
+                SkillData.CommonSkillData data = new SkillData.CommonSkillData((int)entry.GetNumber("LEVEL"), (int)entry.GetNumber("COOL_TIME_SECONDS"), (int)entry.GetNumber("UNLOCK_HP_LEVEL"), (int)entry.GetNumber("DIAMOND_COST"), new int[3] 
+                    { (int)entry.GetNumber("PARAM_1"), (int)entry.GetNumber("PARAM_2"), (int)entry.GetNumber("PARAM_3") });
                 int skillIndex = -1;
 
                 // Linear search is fine for the handful of skill types. The first match wins.
