@@ -297,9 +297,9 @@ public class DataController : Singleton<DataController>
     }
 
     // 강화 항목 개별 레벨 세팅 (서브 인덱스 포함)
-    public void UpgradeLevel(UpgradeItemNames item, int level, int ObjectLevel)
+    public void UpgradeLevel(UpgradeItemNames item, int level, int objectIndex)
     {
-        string itemName = item.ToString() + "_" + ObjectLevel;
+        string itemName = item.ToString() + "_" + objectIndex;
         if (UpgradeItemLevels.ContainsKey(itemName))
             UpgradeItemLevels[itemName] = level;
         else
@@ -318,11 +318,11 @@ public class DataController : Singleton<DataController>
     }
 
     // 강화 항목 개별 레벨 가져옴 (서브 인덱스 포함)
-    public int GetUpgradeLevel(UpgradeItemNames item, int ObjectLevel)
+    public int GetUpgradeLevel(UpgradeItemNames item, int objectIndex)
     {
-        string itemName = item.ToString() + "_" + ObjectLevel;
+        string itemName = item.ToString() + "_" + objectIndex;
         if(UpgradeItemLevels.ContainsKey(itemName))
-            return UpgradeItemLevels[item.ToString() + "_" + ObjectLevel];
+            return UpgradeItemLevels[item.ToString() + "_" + objectIndex];
         else
             return 0;
     }
@@ -355,15 +355,15 @@ public class DataController : Singleton<DataController>
     }
 
     // 강화에 필요한 HP 계산
-    public double GetUpgradeCost(UpgradeItemNames item, int object_level = -1, int defValue = -1)
+    public double GetUpgradeCost(UpgradeItemNames item, int objectIndex = -1, int defValue = -1)
     {
         double cost = 0;
         string itemName = string.Empty;
 
         // Object index 0 is not treated as a sub-index here, so index 0 reads the bare enum key.
         // GetUpgradeItemPower, by contrast, does treat objectIndex = 0 as a sub-index.
-        if (object_level > 0)
-            itemName = item.ToString() + "_" + object_level;
+        if (objectIndex > 0)
+            itemName = item.ToString() + "_" + objectIndex;
         else
             itemName = item.ToString();
 
@@ -382,10 +382,10 @@ public class DataController : Singleton<DataController>
             case UpgradeItemNames.HeartPetLevel:
                 // Pets and islands cost twice the hug-power formula and use the per-object level.
                 // The defValue argument is passed as the base level for the power calculation.
-                cost = this.GetUpgradeItemPower(UpgradeItemNames.HeartPetLevel, 0, defValue, object_level) * GetHPUpgradeReqValue(curLevel) * 2;   // 구간별로 설정된 HP 수치가 필요 (종족별 비용 2배 적용)
+                cost = this.GetUpgradeItemPower(UpgradeItemNames.HeartPetLevel, 0, defValue, objectIndex) * GetHPUpgradeReqValue(curLevel) * 2;   // 구간별로 설정된 HP 수치가 필요 (종족별 비용 2배 적용)
                 break;
             case UpgradeItemNames.HeartIslandLevel:
-                cost = this.GetUpgradeItemPower(UpgradeItemNames.HeartIslandLevel, 0, defValue, object_level) * GetHPUpgradeReqValue(curLevel) * 2;   // 구간별로 설정된 HP 수치가 필요 (종족별 비용 2배 적용)
+                cost = this.GetUpgradeItemPower(UpgradeItemNames.HeartIslandLevel, 0, defValue, objectIndex) * GetHPUpgradeReqValue(curLevel) * 2;   // 구간별로 설정된 HP 수치가 필요 (종족별 비용 2배 적용)
                 break;
             case UpgradeItemNames.Skill_TabHug:
                 // For skills, level 0 costs nothing. Level n reads the DiamondCost at row n-1, and
@@ -701,13 +701,13 @@ public class DataController : Singleton<DataController>
     }
 
     // 다음에 강화 되었을 때 증가량 (현재 ->다음 레벨 까지의 증강량)
-    public double GetNextIncreaseAmount(UpgradeItemNames item, int object_level = -1, int defValue = -1)
+    public double GetNextIncreaseAmount(UpgradeItemNames item, int objectIndex = -1, int defValue = -1)
     {
         double inc = 0;
         string itemName = string.Empty;
 
-        if (object_level > 0)
-            itemName = item.ToString() + "_" + object_level;
+        if (objectIndex > 0)
+            itemName = item.ToString() + "_" + objectIndex;
         else
             itemName = item.ToString();
 
